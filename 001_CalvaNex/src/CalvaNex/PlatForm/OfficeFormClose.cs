@@ -1,0 +1,4 @@
+namespace CalvaNex.PlatForm
+{
+    public delegate void OfficeFormClose();
+}

@@ -1,0 +1,7 @@
+using CalvaNex.Strings.Models;
+using System.Collections.Generic;
+
+namespace CalvaNex.PlatForm.Service
+{
+    public delegate void DrawDoardDelegate(int flag, List<CurveObject> list);
+}

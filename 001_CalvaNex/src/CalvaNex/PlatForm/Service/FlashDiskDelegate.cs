@@ -1,0 +1,6 @@
+using CalvaNex.Strings.Models;
+
+namespace CalvaNex.PlatForm.Service
+{
+    public delegate void FlashDiskDelegate(FlashDiskInfo FlashDiskInfo);
+}

@@ -32,7 +32,7 @@ namespace CalvaNex.Utility
             //拆包数据命令
             byte[] arrCommand = Encoding.UTF8.GetBytes(cmd.PadLeft(2, '0').Substring(0, 2));
             //拆包数据体
-            if (body != null)
+            if (body != null && body.Length > 0)
             {
                 int leftBytes = body.Length;
                 int index = 1;

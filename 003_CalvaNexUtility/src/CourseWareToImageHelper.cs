@@ -21,7 +21,7 @@ namespace CalvaNex.Utility
 
         public static void ConvertWordtoImage(string fileName)
         {
-            string sourcePath = Environment.CurrentDirectory + "\\DownloadReceiveFile\\" + fileName;
+            string sourcePath = Path.Combine(Environment.CurrentDirectory, "DownloadReceiveFile", fileName);
             string targetPath = AppDomain.CurrentDomain.BaseDirectory + Path.GetFileName(sourcePath) + ".tmp";
             // Word works on a .tmp copy because pages are deleted during capture. The copy is
             // closed without saving and then removed, so the downloaded file is never changed.
@@ -95,7 +95,7 @@ namespace CalvaNex.Utility
 
                 string filetype = fileName.Substring(fileName.LastIndexOf(".") + 1, fileName.Length - fileName.LastIndexOf(".") - 1).ToUpper();
                 string tempFileName = Path.GetFileNameWithoutExtension(fileName);
-                string savePath = Environment.CurrentDirectory + "\\ImageOfDownloadFile\\WORD\\" + tempFileName;
+                string savePath = Path.Combine(Environment.CurrentDirectory, "ImageOfDownloadFile", "WORD", tempFileName);
 
                 DirectoryInfo imgDir = new DirectoryInfo(savePath);
                 if (!imgDir.Exists)
@@ -109,7 +109,7 @@ namespace CalvaNex.Utility
                     u++;
                     // Images are numbered from 1 in capture order, for example 文档1.jpeg, 文档2.jpeg
                     // and so on.
-                    bm.Save(savePath + "\\" + "文档" + u + ".jpeg", ImageFormat.Jpeg);
+                    bm.Save(Path.Combine(savePath, "文档" + u + ".jpeg"), ImageFormat.Jpeg);
                 }
             }
             catch (Exception e)
@@ -135,10 +135,10 @@ namespace CalvaNex.Utility
             try
             {
                 //Parse input file name
-                string sourceFilePath = Environment.CurrentDirectory + "\\DownloadReceiveFile\\" + fileName;
+                string sourceFilePath = Path.Combine(Environment.CurrentDirectory, "DownloadReceiveFile", fileName);
 
                 //Parse output file name
-                object outputFilePath = Environment.CurrentDirectory + "\\DownloadReceiveFile\\" + Path.GetFileNameWithoutExtension(fileName);
+                object outputFilePath = Path.Combine(Environment.CurrentDirectory, "DownloadReceiveFile", Path.GetFileNameWithoutExtension(fileName));
 
                 string inputFile = sourceFilePath;
                 //Create instance of Word Application 创建Application对象
@@ -187,8 +187,8 @@ namespace CalvaNex.Utility
         {
             object nothing = System.Reflection.Missing.Value;
 
-            string sourcePath = Environment.CurrentDirectory + "\\DownloadReceiveFile\\" + fileName;
-            string targetPath = Environment.CurrentDirectory + "\\DownloadReceiveFile\\" + Path.GetFileName(sourcePath) + ".tmp";
+            string sourcePath = Path.Combine(Environment.CurrentDirectory, "DownloadReceiveFile", fileName);
+            string targetPath = Path.Combine(Environment.CurrentDirectory, "DownloadReceiveFile", Path.GetFileName(sourcePath) + ".tmp");
             File.Copy(sourcePath, targetPath, true);
 
             Word.Application wordApp = new Word.Application(); //创建Application对象
@@ -204,7 +204,7 @@ namespace CalvaNex.Utility
                 Word.Document wordDoc = wordApp.Documents.Open(ref fileFormat, ref nothing, ref readOnly, ref nothing, ref nothing, ref nothing, ref nothing, ref nothing, ref nothing, ref nothing, ref nothing, ref nothing, ref nothing, ref nothing, ref nothing, ref nothing);
                 //Parse output file name
 
-                object outputFilePath = Environment.CurrentDirectory + "\\DownloadReceiveFile\\" + Path.GetFileNameWithoutExtension(fileName);
+                object outputFilePath = Path.Combine(Environment.CurrentDirectory, "DownloadReceiveFile", Path.GetFileNameWithoutExtension(fileName));
 
                 DirectoryInfo a = new DirectoryInfo(outputFilePath.ToString());
 
@@ -253,7 +253,7 @@ namespace CalvaNex.Utility
         public static void ConvertPPTtoImage(string fileName, string imageDicName, string uuid)
         {
             System.Console.WriteLine("{0} = >{1} 转换图片", fileName, DateTime.Now);
-            string sourcePath = Environment.CurrentDirectory + "\\DownloadReceiveFile\\" + fileName;
+            string sourcePath = Path.Combine(Environment.CurrentDirectory, "DownloadReceiveFile", fileName);
             string filetype = fileName.Substring(fileName.LastIndexOf(".") + 1, fileName.Length - fileName.LastIndexOf(".") - 1).ToUpper(); //文件类型
 
 
@@ -334,7 +334,7 @@ namespace CalvaNex.Utility
         {
 
 
-            string pdfFileName = Environment.CurrentDirectory + "\\DownloadReceiveFile\\" + pdfName;
+            string pdfFileName = Path.Combine(Environment.CurrentDirectory, "DownloadReceiveFile", pdfName);
             //解析pdf文件流，找到pdf总页数
             var reader = new System.IO.StreamReader(new FileStream(pdfFileName, System.IO.FileMode.Open, System.IO.FileAccess.Read));
             string content = reader.ReadToEnd();
@@ -379,7 +379,7 @@ namespace CalvaNex.Utility
 
             // The output folder is keyed by the upper-cased extension and the file stem. For
             // example, "a.pdf" goes to ImageOfDownloadFile\PDF\a\.
-            string savePath = Environment.CurrentDirectory + "\\" + "ImageOfDownloadFile" + "\\" + filetype + "\\" + tempFileName + "\\";
+            string savePath = Path.Combine(Environment.CurrentDirectory, "ImageOfDownloadFile", filetype, tempFileName) + Path.DirectorySeparatorChar;
 
             DirectoryInfo a = new DirectoryInfo(savePath);
             if (!a.Exists)

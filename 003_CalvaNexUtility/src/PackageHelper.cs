@@ -98,7 +98,7 @@ namespace CalvaNex.Utility
         /// <param name="fileInfo">文件信息模型</param>
         public static List<byte[]> FileToListBytes(ReceiveFileInfo fileInfo, string command)
         {
-            string filePath = System.Environment.CurrentDirectory + "\\zipFilePath\\" + Path.GetFileNameWithoutExtension(fileInfo.FileName) + ".zip";
+            string filePath = Path.Combine(System.Environment.CurrentDirectory, "zipFilePath", Path.GetFileNameWithoutExtension(fileInfo.FileName) + ".zip");
             var lstRet = new List<byte[]>();
             using (FileStream fsOpen = new FileStream(filePath,
             FileMode.Open, FileAccess.Read))

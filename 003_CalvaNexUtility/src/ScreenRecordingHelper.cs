@@ -18,7 +18,7 @@ namespace CalvaNex.Utility
     public class ScreenRecordingHelper
     {
         static Process p = new Process(); 
-        static string ffmpegPath = AppDomain.CurrentDomain.BaseDirectory + "Encoder\\ffmpeg.exe";
+        static string ffmpegPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Encoder", "ffmpeg.exe");
         static string ffmpegFilePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Encoder");
         static string audioDeice = string.Empty;
 
@@ -85,7 +85,7 @@ namespace CalvaNex.Utility
             }
             p.StartInfo = startInfo;
             p.Start();
-            BeginScreenRecordingEventHanlder();
+            BeginScreenRecordingEventHanlder?.Invoke();
         }
 
         /// <summary>
@@ -175,7 +175,7 @@ namespace CalvaNex.Utility
             fileStrem.Close();
             // -c copy joins the files without re-encoding, so all inputs need matching codecs and
             // parameters.
-            string args = "-f concat -i \"" + sPath
+            string args = "-f concat -safe 0 -i \"" + sPath
                                    + "\" -c copy \"" + outputVideoPath + "\"";
             RunCmd2(ffmpegPath, args);
         }

@@ -115,10 +115,31 @@ namespace CalvaNex.Strings.Models
     }
 
     /// <summary>
-    /// 触屏控制（命令40）
+    /// 触屏控制（命令40）：Pad当触控板用
     /// </summary>
     public class TouchControlInfo
     {
+        /// <summary>
+        /// 控制权：0 开启，1 收回
+        /// </summary>
+        public int Switch { get; set; }
+
+        /// <summary>
+        /// 鼠标动作：0 移动，1/2 左键按下/弹起，3/4 右键按下/弹起，5 左键双击，6 滚轮
+        /// </summary>
+        public int ClickType { get; set; }
+
+        /// <summary>
+        /// 移动到的屏幕坐标（登录时回给Pad的屏幕宽高之内）
+        /// </summary>
+        public int X { get; set; }
+
+        public int Y { get; set; }
+
+        /// <summary>
+        /// 滚轮量（120 为一格，正数向上）
+        /// </summary>
+        public int Delta { get; set; }
     }
 
     /// <summary>

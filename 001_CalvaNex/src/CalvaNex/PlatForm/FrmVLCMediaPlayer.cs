@@ -122,9 +122,11 @@ namespace CalvaNex.PlatForm
 
         private void FrmVLCMediaPlayer_FormClosed(object sender, FormClosedEventArgs e)
         {
-            // MainInstance must be set before the form closes. The entry is keyed by this type's
-            // full name.
-            MainInstance.ActivedForms.Remove(this.GetType().FullName);
+            // MainInstance must be set before the form closes. The entry is keyed by the media ID.
+            // Stop() clears CurrentMediaInfo first: when MainForm stops the player it drops the entry
+            // itself (CleanAllForm while it enumerates the dictionary), so only a form closed
+            // otherwise removes its own entry.
+            if (this.CurrentMediaInfo != null) { MainInstance.ActivedForms.Remove(this.CurrentMediaInfo.MediaID); }
         }
 
     }

@@ -30,6 +30,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Xml.Serialization;
+using CloseReason = SuperSocket.SocketBase.CloseReason;
 
 namespace CalvaNex.PlatForm
 {
@@ -250,7 +251,7 @@ namespace CalvaNex.PlatForm
             List<string> ipAddresses = NetworkHelper.GetAllIpAddresses();
             string json = JsonConvert.SerializeObject(new { TPort = tPort, UPort = uPort, HostName = Dns.GetHostName() });
             byte[] data = Encoding.UTF8.GetBytes(json);
-            IPEndPoint endpoint = new IPEndPoint(IPAddress.Broadcast, GlobalConfig.AppSettings.SuperSocket.BroadcastPort);
+            IPEndPoint endpoint = new IPEndPoint(IPAddress.Parse(GlobalConfig.AppSettings.SuperSocket.BroadcastAddress), GlobalConfig.AppSettings.SuperSocket.BroadcastPort);
             foreach (string ip in ipAddresses)
             {
                 UdpClient client = new UdpClient(new IPEndPoint(IPAddress.Parse(ip), 0));
@@ -302,7 +303,7 @@ namespace CalvaNex.PlatForm
             {
                 if (clients[i].SessionID != session.SessionID)
                 {
-                    break;
+                    continue;
                 }
                 closedSession = SocketSessionEntity.Clients[i];
                 break;

@@ -1,5 +1,3 @@
-using Gma.QrCodeNet.Encoding;
-using Gma.QrCodeNet.Encoding.Windows.Render;
 using CalvaNex.Strings;
 using CalvaNex.Strings.Models;
 using CalvaNex.Utility;

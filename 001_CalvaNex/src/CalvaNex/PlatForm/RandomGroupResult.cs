@@ -4,7 +4,7 @@ namespace CalvaNex.PlatForm
     using CalvaNex.PlatForm.UControl;
     using CalvaNex.Strings;
     using CalvaNex.Strings.Models;
-    using CalvaNex.Utility.GlobalConfig;
+    using static CalvaNex.Utility.GlobalConfig;
     using SuperSocket.Common;
     using System;
     using System.Collections.Generic;
@@ -393,7 +393,7 @@ namespace CalvaNex.PlatForm
         /// <param name="weights">權重 Ex:各號碼牌權重不同</param>
         /// <param name="count">幾個號碼牌</param>
         /// <returns></returns>
-        private List<int> ControllerRandomExtract(Random rand, List<int> datas, int[] weights, int count)
+        internal static List<int> ControllerRandomExtract(Random rand, List<int> datas, int[] weights, int count)
         {
             List<int> lstGot = new List<int>();
             // A null rand returns an empty list instead of drawing.
@@ -423,7 +423,7 @@ namespace CalvaNex.PlatForm
         /// </summary>
         /// <param name="dict"></param>
         /// <returns></returns>
-        private List<KeyValuePair<int, int>> SortByValue(Dictionary<int, int> dict)
+        private static List<KeyValuePair<int, int>> SortByValue(Dictionary<int, int> dict)
         {
             List<KeyValuePair<int, int>> lstDict = new List<KeyValuePair<int, int>>();
             if (dict != null)
@@ -442,6 +442,14 @@ namespace CalvaNex.PlatForm
         /// 當選中號碼牌,調整該號碼牌權重,調回權重初始的爆率
         /// </summary>
         public void UpdataWeight()
+        {
+            UpdataWeight(weigthRandom, lstRandomNumber);
+        }
+
+        /// <summary>
+        /// 选中的号码牌(从1起)权重减半，最低为1；随机抽答窗口也用它
+        /// </summary>
+        internal static void UpdataWeight(int[] weigthRandom, List<int> lstRandomNumber)
         {
             foreach (var item in lstRandomNumber)
             {

@@ -27,12 +27,12 @@ namespace CalvaNex.PlatForm.Command
             string filename = (string)jObject["FileName"];
             string bRet = FlyweightPPTOperate.CatchPPTOperate(filename);
             string jsonstr = string.Empty;
-            if(bRet == Enums.PPTOperate.CanNotClose.ToString())
+            if(bRet == Strings.Enums.PPTOperate.CanNotClose.ToString())
             {
                 jsonstr = $"{{\"FileName\":\"{filename}\",\"IsCanClose\":\"{"false"}\"}}";
             }
         
-            if(bRet == Enums.PPTOperate.CanClose.ToString())
+            if(bRet == Strings.Enums.PPTOperate.CanClose.ToString())
             {
                 jsonstr = $"{{\"FileName\":\"{filename}\",\"IsCanClose\":\"{"true"}\"}}";
             }

@@ -5,7 +5,6 @@ using CalvaNex.Strings;
 using CalvaNex.Strings.Models;
 using CalvaNex.TransferServer;
 using CalvaNex.Utility;
-using CalvaNex.Utility.MyException;
 using System;
 using System.Collections.Generic;
 using System.Linq;

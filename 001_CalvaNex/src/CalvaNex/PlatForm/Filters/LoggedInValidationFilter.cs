@@ -1,7 +1,6 @@
 using SuperSocket.SocketBase.Metadata;
 using SuperSocket.SocketBase;
 using CalvaNex.TransferServer;
-using CalvaNex.TransferServer.Config;
 
 namespace CalvaNex.PlatForm.Filters
 {

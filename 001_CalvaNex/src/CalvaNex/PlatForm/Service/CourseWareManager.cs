@@ -11,7 +11,7 @@ using CalvaNex.Strings.Enums;
 using CalvaNex.Strings.Models;
 using CalvaNex.TransferServer;
 using CalvaNex.Utility;
-using CalvaNex.Utility.GlobalConfig;
+using static CalvaNex.Utility.GlobalConfig;
 using SuperSocket.SocketBase.Logging;
 
 namespace CalvaNex.PlatForm.Service
@@ -39,7 +39,7 @@ namespace CalvaNex.PlatForm.Service
         /// <summary>
         /// 保存压缩包路径
         /// </summary>
-        private readonly string saveZipFilePath = System.Environment.CurrentDirectory + "\\zipFilePath";
+        private readonly string saveZipFilePath = Path.Combine(System.Environment.CurrentDirectory, "zipFilePath");
 
         /// <summary>
         /// 压缩图文件包字节组
@@ -278,8 +278,8 @@ namespace CalvaNex.PlatForm.Service
 
                 // Images are found by file name without extension, so "a.docx" and "a.pdf" share
                 // one folder and one zip name.
-                var pictureGroup = System.Environment.CurrentDirectory + "\\ImageOfDownloadFile\\PDF\\" +
-                                   Path.GetFileNameWithoutExtension(fileName);
+                var pictureGroup = Path.Combine(System.Environment.CurrentDirectory, "ImageOfDownloadFile", "PDF",
+                                   Path.GetFileNameWithoutExtension(fileName));
                 int count = CachePageCount.CatcheCount(fileName, 0);
                 // Over MaxPages, the client gets the count under "11" and nothing is zipped. The
                 // false return stops SendZipPackage from sending the file.
@@ -291,8 +291,8 @@ namespace CalvaNex.PlatForm.Service
                 else
                 {
                     //开始压缩图片成zip   
-                    var zipPackName = saveZipFilePath + "\\" + System.IO.Path.GetFileNameWithoutExtension(fileName) +
-                                      ".zip";
+                    var zipPackName = Path.Combine(saveZipFilePath, System.IO.Path.GetFileNameWithoutExtension(fileName) +
+                                      ".zip");
                     // For example, "lesson.docx" is zipped to zipFilePath\lesson.zip.
                     result = CourseWareImageToZipHelper.ZipDirectory(pictureGroup, zipPackName);
                 }
@@ -322,8 +322,8 @@ namespace CalvaNex.PlatForm.Service
                     LoggerUtil.GetInstance().Error("PDF转换出错", ee);
                 }
 
-                var pictureGroup = System.Environment.CurrentDirectory + "\\ImageOfDownloadFile\\PDF\\" +
-                                   Path.GetFileNameWithoutExtension(fileName);
+                var pictureGroup = Path.Combine(System.Environment.CurrentDirectory, "ImageOfDownloadFile", "PDF",
+                                   Path.GetFileNameWithoutExtension(fileName));
                 int count = CachePageCount.CatcheCount(fileName, 0);
                 if (count > GlobalConfig.AppSettings.App.MaxPages)
                 {
@@ -333,8 +333,8 @@ namespace CalvaNex.PlatForm.Service
                 else
                 {
                     //开始压缩图片成zip   
-                    var zipPackName = saveZipFilePath + "\\" + System.IO.Path.GetFileNameWithoutExtension(fileName) +
-                                      ".zip";
+                    var zipPackName = Path.Combine(saveZipFilePath, System.IO.Path.GetFileNameWithoutExtension(fileName) +
+                                      ".zip");
                     result = CourseWareImageToZipHelper.ZipDirectory(pictureGroup, zipPackName);
                 }
 
@@ -368,7 +368,7 @@ namespace CalvaNex.PlatForm.Service
         private void VerifyFileToImageStatu(string fileName)
         {
             // This must match the folder GetZipPackage zips from.
-            var path = System.Environment.CurrentDirectory + "\\ImageOfDownloadFile\\PDF\\" + Path.GetFileNameWithoutExtension(fileName);
+            var path = Path.Combine(System.Environment.CurrentDirectory, "ImageOfDownloadFile", "PDF", Path.GetFileNameWithoutExtension(fileName));
 
             var dic = new DirectoryInfo(path);
             //图片目录不存在,或没有图片文件则认为转换失败

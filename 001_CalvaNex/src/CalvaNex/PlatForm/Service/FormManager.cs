@@ -8,7 +8,6 @@ using CalvaNex.Strings;
 
 using CalvaNex.TransferServer;
 using CalvaNex.PlatForm.ProgrssBar;
-using CalvaNex.PlatForm.View;
 
 namespace CalvaNex.PlatForm.Service
 {

@@ -4,9 +4,6 @@ using System.Linq;
 using System.Text;
 using System.IO;
 using K12AnswerAdapter;
-using CalvaNex.ClientCmdReceiver;
-using CalvaNex.Common;
-using CalvaNex.PlatForm.Data;
 using CalvaNex.PlatForm.Models;
 using CalvaNex.Strings.Models;
 using CalvaNex.Strings;
@@ -14,11 +11,8 @@ using System.Collections;
 using CalvaNex.TransferServer;
 using Easy.MessageHub;
 using Newtonsoft.Json;
-using CalvaNex.Strings.Attributes;
 using System.Threading;
 using CalvaNex.Utility;
-using CalvaNex.Utility.Files;
-using CalvaNex.Utility.Helper;
 
 namespace CalvaNex.PlatForm.Service
 {

@@ -31,5 +31,7 @@ namespace Microsoft.Office.Interop.PowerPoint
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(2021)]
         void GotoSlide([In] int Index, [In] MsoTriState ResetSlide = MsoTriState.msoTrue);
+        void First();
+        void Last();
     }
 }

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using Newtonsoft.Json.Linq;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -46,15 +48,42 @@ namespace CalvaNex.Tests
         {
             foreach (var packet in PackageHelper.BuildPackage(key, body))
             {
-                int length = BitConverter.ToInt32(packet, 2) - Trailer.Length * 3;
-                Array.Copy(BitConverter.GetBytes(length), 0, packet, 2, 4);
-                SendRaw(packet.Take(14 + length).ToArray());
+                SendRaw(Untrail(packet));
             }
         }
 
         public void Send(string key, string json)
         {
             Send(key, Encoding.UTF8.GetBytes(json));
+        }
+
+        /// <summary>
+        /// Sends a file as the pad does (PackageHelper's file pages: page 1 the file info, then the data, each page ending in
+        /// the file's CRC) and returns the "09" acknowledgements.
+        /// </summary>
+        public List<JObject> SendFile(string name, string uuid, byte[] data)
+        {
+            var temp = Path.GetTempFileName();
+            File.WriteAllBytes(temp, data);
+            var crc = HashHelper.ComputeCRC32(temp);
+            File.Delete(temp);
+            var pages = PackageHelper.BuildFilePackge("02", data, crc, 2);
+            var info = Encoding.UTF8.GetBytes("{\"FileName\":\"" + name + "\",\"UUID\":\"" + uuid + "\",\"Name\":\"" + name + "\",\"FileSize\":" + data.Length + "}" + crc);
+            var first = Encoding.UTF8.GetBytes("02").Concat(BitConverter.GetBytes(info.Length)).Concat(BitConverter.GetBytes(pages.Count + 1)).Concat(BitConverter.GetBytes(1)).Concat(info).ToArray();
+            var acks = new List<JObject>();
+            foreach (var page in new[] { first }.Concat(pages.Select(p => Untrail(p))))
+            {
+                SendRaw(page);
+                acks.Add(JObject.Parse(Read("09").Text));
+            }
+            return acks;
+        }
+
+        private static byte[] Untrail(byte[] packet)
+        {
+            int length = BitConverter.ToInt32(packet, 2) - Trailer.Length * 3;
+            Array.Copy(BitConverter.GetBytes(length), 0, packet, 2, 4);
+            return packet.Take(14 + length).ToArray();
         }
 
         /// <summary>A framed reply: its key, page count, page number and body (trailer cut off).</summary>

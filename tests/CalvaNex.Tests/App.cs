@@ -1,0 +1,102 @@
+using System;
+using System.IO;
+using CalvaNex.Strings;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using CalvaNex.PlatForm;
+using CalvaNex.PlatForm.Models;
+using CalvaNex.Utility;
+using Xunit;
+
+namespace CalvaNex.Tests
+{
+    /// <summary>
+    /// The program, started once as Program starts it, on its own UI thread; tests reach it as pads over loopback.
+    /// </summary>
+    public sealed class App
+    {
+        public readonly MainForm Form;
+        public readonly int Port = GlobalConfig.AppSettings.SuperSocket.Port;
+
+        public App()
+        {
+            var ui = new Thread(() => AppDomain.CurrentDomain.ExecuteAssembly(typeof(MainForm).Assembly.Location));
+            ui.SetApartmentState(ApartmentState.STA);
+            ui.IsBackground = true;
+            ui.Start();
+            Form = Wait(() => Application.OpenForms.OfType<MainForm>().FirstOrDefault(f => f.IsHandleCreated && f.Visible), "the main window");
+        }
+
+        public static T Wait<T>(Func<T> probe, string what, int seconds = 20) where T : class
+        {
+            var until = DateTime.Now.AddSeconds(seconds);
+            while (DateTime.Now < until)
+            {
+                T value = null;
+                try
+                {
+                    value = probe();
+                }
+                catch (InvalidOperationException)
+                {
+                }
+                if (value != null)
+                {
+                    return value;
+                }
+                Thread.Sleep(50);
+            }
+            throw new TimeoutException("waited for " + what);
+        }
+
+        public static void WaitFor(Func<bool> probe, string what, int seconds = 20)
+        {
+            Wait(() => probe() ? "" : null, what, seconds);
+        }
+
+        public T Ui<T>(Func<T> f)
+        {
+            return (T)Form.Invoke(f);
+        }
+
+        /// <summary>A private field of the main window, read on its UI thread.</summary>
+        public T Field<T>(string name)
+        {
+            var field = typeof(MainForm).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+            return Ui(() => (T)field.GetValue(Form));
+        }
+
+        public T OpenForm<T>() where T : Form
+        {
+            return Ui(() => Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible));
+        }
+
+        /// <summary>A pad that connected and was told "00" (the server takes one pad at a time).</summary>
+        public Pad Connect()
+        {
+            WaitFor(() => SocketSessionEntity.Clients.Count == 0, "the last pad's session to close");
+            var pad = new Pad(Port);
+            Assert.Equal("Connected", pad.Read("00").Text);
+            if (!Directory.Exists(Path.Combine(Environment.CurrentDirectory, FilePathConstant.Resource.ToString())))
+            {
+                Assert.Equal("NORESOURCE", pad.Read().Text);
+            }
+            return pad;
+        }
+
+        public Pad Login(string teacher = "王老师")
+        {
+            var pad = Connect();
+            pad.Send("01", "{\"UseName\":\"admin\",\"Password\":\"123456\",\"TeacherName\":\"" + teacher + "\"}");
+            pad.Read("01");
+            return pad;
+        }
+    }
+
+    [CollectionDefinition("App")]
+    public class AppCollection : ICollectionFixture<App>
+    {
+    }
+}

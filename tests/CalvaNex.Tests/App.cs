@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using CalvaNex.Strings;
+using System.Drawing;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -19,6 +20,9 @@ namespace CalvaNex.Tests
     {
         public readonly MainForm Form;
         public readonly int Port = GlobalConfig.AppSettings.SuperSocket.Port;
+        /// <summary>What the main window showed first, and the picture on it.</summary>
+        public readonly Control FirstScreen;
+        public readonly Image FirstPicture;
 
         public App()
         {
@@ -27,6 +31,8 @@ namespace CalvaNex.Tests
             ui.IsBackground = true;
             ui.Start();
             Form = Wait(() => Application.OpenForms.OfType<MainForm>().FirstOrDefault(f => f.IsHandleCreated && f.Visible), "the main window");
+            FirstScreen = Wait(() => Field<Panel>("pnlContainer").Controls.Cast<Control>().FirstOrDefault(), "the first screen");
+            FirstPicture = Ui(() => FirstScreen.Controls.OfType<PictureBox>().Select(p => p.Image).FirstOrDefault());
         }
 
         public static T Wait<T>(Func<T> probe, string what, int seconds = 20) where T : class

@@ -70,6 +70,8 @@ namespace CalvaNex.Tests
         {
             var data = Enumerable.Range(0, 150000).Select(i => (byte)(i * 7)).ToArray();
             var name = "notes-" + Guid.NewGuid().ToString("N") + ".txt";
+            var done = new BlockingCollection<string>();
+            MessageHub.Instance.Subscribe<CommandInfo>(c => { if (c.Name == "02" && c.LoadingFlag == 0) done.Add(c.Name); });
             using (var pad = app.Login())
             {
                 var acks = pad.SendFile(name, "uuid-1", data);
@@ -77,7 +79,7 @@ namespace CalvaNex.Tests
                 Assert.All(acks, a => Assert.Equal("uuid-1", (string)a["UUID"]));
             }
             var path = Path.Combine(Environment.CurrentDirectory, FilePathConstant.DownloadReceiveFile.ToString(), name);
-            App.WaitFor(() => File.Exists(path), "the received file");
+            Assert.True(done.TryTake(out _, 20000));
             Assert.Equal(data, File.ReadAllBytes(path));
         }
 

@@ -103,6 +103,8 @@ namespace K12AnswerAdapter
         public string StudentNum { get; set; }
         public int QuestionNo { get; set; }
         public string CorrectResult { get; set; }
+        /// <summary>The result as a raw byte (new keypads; see AnalyzeCommond).</summary>
+        public byte Result { get; set; }
     }
 
     /// <summary>0x0A: a keypad's answer to a single question.</summary>

@@ -80,7 +80,7 @@ namespace CalvaNex.Tests
             using (var pad = app.Login("赵老师"))
             {
                 App.WaitFor(() => Shown() is SuccControl, "the success screen");
-                Assert.Contains("赵老师", Screen());
+                App.WaitFor(() => Screen().Contains("赵老师"), "the teacher's name");
                 pad.Send("03", "{\"cName\":\"五年级一班\",\"students\":[{\"name\":\"王五\",\"sn\":\"S5\",\"sNumber\":\"5\"}]}");
                 var attend = App.Wait(() => app.OpenForm<AttendClassForm>(), "the class window");
                 Assert.Contains("五年级一班", app.Ui(() => Texts(attend)));

@@ -159,10 +159,6 @@ namespace CalvaNex.PlatForm.Service
                             ChineseName = fileInfo.Name
                         });
 
-                    // This runs after zipping. If the image folder is missing or empty it sends a
-                    // "95" Fail message, but the chunks below are still sent.
-                    VerifyFileToImageStatu(fileInfo.FileName);
-
                     string k12bllNo = ((int)K12BllEnum.文件转换).ToString("00");
 
                     List<byte[]> fileList = PackageHelper.FileToListBytes(fileInfo, k12bllNo);
@@ -291,6 +287,7 @@ namespace CalvaNex.PlatForm.Service
                 else
                 {
                     //开始压缩图片成zip   
+                    VerifyFileToImageStatu(fileName);
                     var zipPackName = Path.Combine(saveZipFilePath, System.IO.Path.GetFileNameWithoutExtension(fileName) +
                                       ".zip");
                     // For example, "lesson.docx" is zipped to zipFilePath\lesson.zip.
@@ -333,6 +330,7 @@ namespace CalvaNex.PlatForm.Service
                 else
                 {
                     //开始压缩图片成zip   
+                    VerifyFileToImageStatu(fileName);
                     var zipPackName = Path.Combine(saveZipFilePath, System.IO.Path.GetFileNameWithoutExtension(fileName) +
                                       ".zip");
                     result = CourseWareImageToZipHelper.ZipDirectory(pictureGroup, zipPackName);

@@ -873,7 +873,7 @@ namespace CalvaNex.PlatForm.Service
                 Question question = QuestionList.First();
                 Answer definiteAnswer = new Answer()
                 {
-                    answer = AnalyzeCommond.AnalyzeAnswer((byte)1, question.nType),
+                    answer = AnalyzeCommond.AnalyzeAnswer(model.Result, question.nType),
                     number = question.bnum > 0 ? question.bnum + "." + question.snum : question.snum.ToString(),
                 };
                 receiveAnswer.answers = new Answer[] { definiteAnswer };
@@ -966,6 +966,7 @@ namespace CalvaNex.PlatForm.Service
                 // Results of the previous round still waiting for the pad are discarded, so they
                 // cannot arrive after the new task.
                 ClearQueueBackData();
+                if (!string.IsNullOrEmpty(model.name)) _cQName = model.name;
                 if (model.cmd == 0)
                 {
                     // Single throws unless there is exactly one question. The exception lands in
@@ -1075,7 +1076,6 @@ namespace CalvaNex.PlatForm.Service
         private string Send_WKDL(SendQuestion model)
         {
             QuestionList.Clear();
-            QuestionList.AddRange(model.questions);
             BulidCmdStatus bulidCmdStatus;
             foreach (var key in Memory.StudentList)
             {
@@ -1086,6 +1086,7 @@ namespace CalvaNex.PlatForm.Service
             string txt = string.Empty;
             if (model.questions == null || model.questions.Count() == 0)
                 return "没有题目";
+            QuestionList.AddRange(model.questions);
             // The starting group is the first question's snum minus one. Example: snum 5 gives 4.
             int group = 0;
             byte[] questionTypes = new byte[model.questions.Length];
@@ -1160,7 +1161,6 @@ namespace CalvaNex.PlatForm.Service
         private string Send_GDDL(SendQuestion model)
         {
             QuestionList.Clear();
-            QuestionList.AddRange(model.questions);
             BulidCmdStatus bulidCmdStatus;
             foreach (var key in Memory.StudentList)
             {
@@ -1171,6 +1171,7 @@ namespace CalvaNex.PlatForm.Service
             string txt = string.Empty;
             if (model.questions == null || model.questions.Count() == 0)
                 return "没有题目";
+            QuestionList.AddRange(model.questions);
             int group = 0;
             // This array is never filled, so every entry stays zero. Only its length follows the
             // question count.
@@ -1228,11 +1229,11 @@ namespace CalvaNex.PlatForm.Service
         private string Send_EXDL(SendQuestion model)
         {
             QuestionList.Clear();
-            QuestionList.AddRange(model.questions);
             pCount = 0;
             string txt = string.Empty;
             if (model.questions == null || model.questions.Count() == 0)
                 return "没有题目";
+            QuestionList.AddRange(model.questions);
             foreach (var key in Memory.StudentList)
             {
                 key.IsAnswer = false;

@@ -1,4 +1,7 @@
 using System;
+using System.IO;
+using CalvaNex.PlatForm.UControl;
+using CalvaNex.TransferServer;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -133,6 +136,30 @@ namespace CalvaNex.Tests
                 App.Wait(() => app.OpenForm<AttendClassForm>(), "the class window");
                 pad.Send("96", "");
                 App.WaitFor(() => app.OpenForm<AttendClassForm>() == null && Memory.StudentList.Count == 0, "the class to close");
+            }
+        }
+
+        [Fact]
+        public void ClosingSavesTheUnboundStudentsAndTheClassReadsThemBack()
+        {
+            var className = "存档班" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            var students = "[{\"name\":\"孙八\",\"sn\":\"S8\",\"sNumber\":\"8\",\"IsBind\":true}]";
+            using (var pad = app.Login())
+            {
+                pad.Send("03", "{\"cName\":\"" + className + "\",\"students\":" + students.Replace("true", "false") + "}");
+                App.WaitFor(() => Memory.ClassName == className, "the class");
+                app.Ui(() => { BoxControl.CloseSofeWareHandler(app.Form, EventArgs.Empty); return 0; });
+                Assert.Equal("98", pad.Read().Key);
+            }
+            var saved = File.ReadAllText(Path.Combine(Environment.CurrentDirectory, "xml", className + ".xml"));
+            Assert.Contains("<SN>S8</SN>", saved);
+            app.Ui(() => { app.Field<K12SocketServer>("_appServer").Start(); app.Field<Timer>("tmrCheckNetworkIsFail").Start(); return 0; });
+            using (var pad = app.Login())
+            {
+                pad.Send("03", "{\"cName\":\"过渡班\",\"students\":[]}");
+                App.WaitFor(() => Memory.ClassName == "过渡班", "another class");
+                pad.Send("03", "{\"cName\":\"" + className + "\",\"students\":" + students + "}");
+                App.WaitFor(() => Memory.ClassName == className && !Memory.StudentList.Single().IsBind, "the saved students read back");
             }
         }
     }

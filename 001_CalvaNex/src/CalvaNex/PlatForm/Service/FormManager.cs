@@ -135,7 +135,7 @@ namespace CalvaNex.PlatForm.Service
                 {
                     // Only flag 0 carries a file name and is confined to DownloadReceiveFile.
                     // Every other flag passes data through unchanged.
-                    data = CombineWithinBase(Environment.CurrentDirectory + @"\DownloadReceiveFile", Convert.ToString(data));
+                    data = CombineWithinBase(System.IO.Path.Combine(Environment.CurrentDirectory, "DownloadReceiveFile"), Convert.ToString(data));
                 }
                 _pictureForm.Execute(flag, data);
             }

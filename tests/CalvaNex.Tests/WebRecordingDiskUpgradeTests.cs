@@ -68,6 +68,71 @@ namespace CalvaNex.Tests
         }
 
         [Fact]
+        public void FlashDiskListsTheDrivesAFolderAndItsParent()
+        {
+            var root = Path.Combine(Path.GetTempPath(), "Desktop备份-" + Guid.NewGuid().ToString("N"));
+            var lesson = Directory.CreateDirectory(Path.Combine(root, "课件")).FullName;
+            File.WriteAllText(Path.Combine(root, "b.txt"), "b");
+            File.WriteAllText(Path.Combine(lesson, "a.pdf"), "a");
+            try
+            {
+                using (var pad = app.Login())
+                {
+                    pad.Send("44", "{\"Operat\":\"O\",\"OperatFilePath\":\"\"}");
+                    var drives = JObject.Parse(pad.Read("44").Text);
+                    Assert.Equal("0", (string)drives["Status"]);
+                    Assert.Equal("", (string)drives["FilePath"]);
+                    Assert.All(drives["Files"], d => Assert.True((bool)d["IsFolder"]));
+                    pad.Send("44", new JObject { ["Operat"] = "N", ["OperatFilePath"] = lesson }.ToString());
+                    var folder = JObject.Parse(pad.Read("44").Text);
+                    Assert.Equal("1", (string)folder["Status"]);
+                    Assert.Equal(lesson, (string)folder["FilePath"]);
+                    Assert.Equal(new[] { "a.pdf" }, folder["Files"].Select(f => (string)f["FileName"]));
+                    pad.Send("44", new JObject { ["Operat"] = "P", ["OperatFilePath"] = lesson }.ToString());
+                    var parent = JObject.Parse(pad.Read("44").Text);
+                    Assert.Equal("1", (string)parent["Status"]);
+                    Assert.Equal(root, (string)parent["FilePath"]);
+                    Assert.Equal(new[] { "课件:True", "b.txt:False" }, parent["Files"].Select(f => (string)f["FileName"] + ":" + (bool)f["IsFolder"]));
+                }
+            }
+            finally
+            {
+                Directory.Delete(root, true);
+            }
+        }
+
+        [Fact]
+        public void AFileChosenOnTheUsbDiskIsTakenInAsIfThePadHadSentIt()
+        {
+            var root = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "usb-" + Guid.NewGuid().ToString("N"))).FullName;
+            var name = "usb-" + Guid.NewGuid().ToString("N") + ".pdf";
+            var file = Path.Combine(root, name);
+            File.WriteAllBytes(file, CourseWareTests.Pdf(2));
+            try
+            {
+                using (var pad = app.Login())
+                {
+                    pad.Send("46", new JObject { ["FilePath"] = file, ["UUID"] = "uuid-usb" }.ToString());
+                    var told = JObject.Parse(pad.Read("25").Text);
+                    Assert.Equal(name, (string)told["FileName"]);
+                    Assert.Equal("uuid-usb", (string)told["UUID"]);
+                    var zip = CourseWareTests.ReadFile(pad, "02");
+                    Assert.Equal(name, (string)zip.Info["FileName"]);
+                    Assert.Equal("uuid-usb", (string)zip.Info["UUID"]);
+                    using (var archive = new ZipArchive(new MemoryStream(zip.Data)))
+                    {
+                        Assert.Equal(new[] { "1.jpeg", "2.jpeg" }, archive.Entries.Select(e => e.FullName).OrderBy(n => n));
+                    }
+                    Assert.Equal(File.ReadAllBytes(file), File.ReadAllBytes(Path.Combine(Environment.CurrentDirectory, FilePathConstant.DownloadReceiveFile, name)));
+                }
+            }
+            finally
+            {
+                Directory.Delete(root, true);
+            }
+        }
+
+        [Fact]
         public void UpgradingAppliesTheSentPackageInItsWindow()
         {
             var name = "upgrade-" + Guid.NewGuid().ToString("N") + ".zip";

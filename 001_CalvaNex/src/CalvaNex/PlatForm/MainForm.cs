@@ -862,7 +862,7 @@ namespace CalvaNex.PlatForm
             else if (flashDiskInfo.Operat == "P")
             {
                 string path = flashDiskInfo.OperatFilePath;
-                string lastName = path.Split('\\').Last();
+                string lastName = Path.GetFileName(path);
                 if (FlashDiskHelper.CheckPath(path) || lastName.ToLower().Contains("desktop") || lastName.ToLower().Contains("桌面"))
                 {
                     List<DiskFileInfo> drivers = FlashDiskHelper.GetDrivers();

@@ -1,14 +1,16 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
+using Easy.MessageHub;
+using CalvaNex.PlatForm.Models;
+using CalvaNex.Strings;
+using CalvaNex.Strings.Models;
 using CalvaNex.TransferServer;
-using CalvaNex.Utility;
 
 namespace CalvaNex.PlatForm.Service
 {
     /// <summary>
-    /// U盘文件（命令46）：把Pad在U盘浏览（命令44）中选中的文件发给Pad。
-    /// 分包同PC发出的其他文件：首包为 {"UUID":uuid}+文件CRC32，其后各包为文件数据+CRC32，键为46。
+    /// U盘文件（命令46）：Pad在U盘浏览（命令44）中选中的文件，如同Pad发来的文件（命令02）一样收下：
+    /// 复制进 DownloadReceiveFile，由 CourseWareManager 回25 {FileName, UUID}，Word/PDF 的页图压缩包以02发给Pad。
     /// </summary>
     public class FlashDiskFileControlManager
     {
@@ -44,19 +46,20 @@ namespace CalvaNex.PlatForm.Service
                     LoggerUtil.GetInstance().Error("U盘文件不存在:" + path);
                     return;
                 }
-                List<byte[]> packages = PackageHelper.SingleImageListByte(path, uuid, "46");
-                if (MessageManager.SendMessage(SocketSession, packages))
-                {
-                    LoggerUtil.GetInstance().Info("已发送U盘文件:" + path);
-                }
-                else
-                {
-                    LoggerUtil.GetInstance().Error("发送U盘文件失败:" + path);
-                }
+                FileInfo file = new FileInfo(path);
+                string folder = Path.Combine(Environment.CurrentDirectory, FilePathConstant.DownloadReceiveFile);
+                Directory.CreateDirectory(folder);
+                file.CopyTo(Path.Combine(folder, file.Name), true);
+
+                CourseWareManager.GetInstance().SocketSession = SocketSession;
+                CacheScreenRecordStatus.ScrRecordStatu = true;
+                CourseWareManager.GetInstance().SendZipPackage(new ReceiveFileInfo { FileName = file.Name, UUID = uuid, Name = file.Name, FileSize = file.Length });
+                MessageHub.Instance.Publish(new CommandInfo { Name = "02", LoadingFlag = 0 });
+                CacheScreenRecordStatus.ScrRecordStatu = false;
             }
             catch (Exception ex)
             {
-                LoggerUtil.GetInstance().Error("发送U盘文件失败:" + path, ex);
+                LoggerUtil.GetInstance().Error("打开U盘文件失败:" + path, ex);
             }
         }
     }

@@ -68,6 +68,27 @@ namespace CalvaNex.Tests
         }
 
         [Fact]
+        public void ScreenRecordingRecordsIntoTheDaysFolderUntilStopped()
+        {
+            var folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, FilePathConstant.MyLessonPack, "K12-" + DateTime.Now.ToString("yyyy-MM-dd"));
+            var before = Directory.Exists(folder) ? Directory.GetFiles(folder) : new string[0];
+            using (var pad = app.Login())
+            {
+                pad.Send("36", "{\"Flag\":1}");
+                App.Wait(() => app.OpenForm<ScreenRecordingFrm>(), "the recording window");
+                var segment = App.Wait(() => Directory.Exists(folder) ? Directory.GetFiles(folder, "*.flv").Except(before).FirstOrDefault() : null, "the recording");
+                System.Threading.Thread.Sleep(2000);
+                pad.Send("36", "{\"Flag\":3}");
+                App.WaitFor(() => app.OpenForm<ScreenRecordingFrm>() == null, "the recording window to close");
+                var video = App.Wait(() => Directory.GetFiles(folder, "*.mp4").Except(before).FirstOrDefault(), "the saved video", 30);
+                Assert.Equal(Path.GetFileNameWithoutExtension(segment), Path.GetFileNameWithoutExtension(video) + "_1");
+                App.WaitFor(() => !File.Exists(segment), "the segment to be joined");
+                Assert.True(new FileInfo(video).Length > 0);
+                File.Delete(video);
+            }
+        }
+
+        [Fact]
         public void FlashDiskListsTheDrivesAFolderAndItsParent()
         {
             var root = Path.Combine(Path.GetTempPath(), "Desktop备份-" + Guid.NewGuid().ToString("N"));

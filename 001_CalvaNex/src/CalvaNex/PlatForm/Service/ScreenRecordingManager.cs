@@ -124,10 +124,12 @@ namespace CalvaNex.PlatForm.Service
             }
             catch (Exception ex)
             {
-                // Stop sends ffmpeg Ctrl+C through kernel32. Where kernel32 is missing, ffmpeg is asked
-                // to close (off Windows that is SIGTERM, on which it finishes the file), else killed.
+                // Stop sends ffmpeg Ctrl+C through kernel32. Where kernel32 is missing, the ffmpeg that
+                // writes this segment is asked to close (off Windows that is SIGTERM, on which it finishes
+                // the file), else killed.
                 LoggerUtil.GetInstance().Info("录屏改以关闭进程结束:" + ex.Message);
-                foreach (Process ffmpeg in Process.GetProcesses().Where(IsFFmpeg))
+                string segment = Path.Combine(_folder, _segments.Last());
+                foreach (Process ffmpeg in Process.GetProcesses().Where(p => Writes(p, segment)))
                 {
                     ffmpeg.CloseMainWindow();
                     if (!ffmpeg.WaitForExit(10000))
@@ -139,13 +141,13 @@ namespace CalvaNex.PlatForm.Service
         }
 
         /// <summary>
-        /// ffmpeg 进程（Mono 下进程名为其全路径）
+        /// 命令行中写着该文件的进程（读 /proc/pid/cmdline）
         /// </summary>
-        private static bool IsFFmpeg(Process process)
+        private static bool Writes(Process process, string file)
         {
             try
             {
-                return Path.GetFileNameWithoutExtension(process.ProcessName) == "ffmpeg";
+                return File.ReadAllText("/proc/" + process.Id + "/cmdline").Contains(file);
             }
             catch (Exception)
             {

@@ -4,6 +4,7 @@ using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
 using CalvaNex.PlatForm;
@@ -68,21 +69,28 @@ namespace CalvaNex.Tests
         }
 
         [Fact]
-        public void ScreenRecordingRecordsIntoTheDaysFolderUntilStopped()
+        public void ScreenRecordingRecordsIntoTheDaysFolderAndJoinsItsPartsWhenStopped()
         {
             var folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, FilePathConstant.MyLessonPack, "K12-" + DateTime.Now.ToString("yyyy-MM-dd"));
             var before = Directory.Exists(folder) ? Directory.GetFiles(folder) : new string[0];
+            Func<string[]> parts = () => Directory.Exists(folder) ? Directory.GetFiles(folder, "*.flv").Except(before).OrderBy(f => f).ToArray() : new string[0];
             using (var pad = app.Login())
             {
                 pad.Send("36", "{\"Flag\":1}");
                 App.Wait(() => app.OpenForm<ScreenRecordingFrm>(), "the recording window");
-                var segment = App.Wait(() => Directory.Exists(folder) ? Directory.GetFiles(folder, "*.flv").Except(before).FirstOrDefault() : null, "the recording");
-                System.Threading.Thread.Sleep(2000);
+                App.WaitFor(() => parts().Length == 1, "the recording");
+                Thread.Sleep(1500);
+                pad.Send("36", "{\"Flag\":2}");
+                pad.Send("36", "{\"Flag\":4}");
+                App.WaitFor(() => parts().Length == 2, "the second part");
+                Thread.Sleep(1500);
+                var recorded = parts();
                 pad.Send("36", "{\"Flag\":3}");
-                App.WaitFor(() => app.OpenForm<ScreenRecordingFrm>() == null, "the recording window to close");
+                App.WaitFor(() => app.OpenForm<ScreenRecordingFrm>() == null, "the recording window to be closed");
                 var video = App.Wait(() => Directory.GetFiles(folder, "*.mp4").Except(before).FirstOrDefault(), "the saved video", 30);
-                Assert.Equal(Path.GetFileNameWithoutExtension(segment), Path.GetFileNameWithoutExtension(video) + "_1");
-                App.WaitFor(() => !File.Exists(segment), "the segment to be joined");
+                var name = Path.GetFileNameWithoutExtension(video);
+                Assert.Equal(new[] { name + "_1.flv", name + "_2.flv" }, recorded.Select(Path.GetFileName));
+                App.WaitFor(() => recorded.All(f => !File.Exists(f)), "the parts to be joined");
                 Assert.True(new FileInfo(video).Length > 0);
                 File.Delete(video);
             }

@@ -36,7 +36,7 @@ namespace CalvaNex.Tests
             using (var pad = app.Login())
             {
                 pad.Send("31", "{\"cmd\":7}");
-                var (info, crc, data) = CourseWareTests.ReadFile(pad, "02");
+                var (info, _, data) = CourseWareTests.ReadFile(pad, "02");
                 Assert.Equal("HtmlImage", (string)info["UUID"]);
                 var snapshot = Path.Combine(Environment.CurrentDirectory, FilePathConstant.DownloadReceiveFile, (string)info["FileName"]);
                 Assert.Equal(File.ReadAllBytes(snapshot), data);

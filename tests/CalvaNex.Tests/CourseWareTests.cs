@@ -20,7 +20,7 @@ namespace CalvaNex.Tests
         }
 
         /// <summary>A minimal valid PDF of blank pages, with its cross-reference table.</summary>
-        private static byte[] Pdf(int pages)
+        internal static byte[] Pdf(int pages)
         {
             var objects = new[] { "<< /Type /Catalog /Pages 2 0 R >>",
                 "<< /Type /Pages /Count " + pages + " /Kids [" + string.Join(" ", Enumerable.Range(3, pages).Select(i => i + " 0 R")) + "] >>" }

@@ -226,6 +226,7 @@ namespace CalvaNex.PlatForm
 
                 imageWidth = initImageWidth;
                 imageHeight = initImageHeight;
+                rotateType = RotateFlipType.RotateNoneFlipNone;//新图片不带旧的旋转
 
                 RemoSeriesLine(-99);//清除所有画笔
             }
@@ -596,7 +597,7 @@ namespace CalvaNex.PlatForm
 
         private Pen GetPen(int width, string color)
         {
-            Pen pen = new Pen(Color.Red, penWidth);
+            Pen pen = new Pen(Color.Red, width > 1 ? width : penWidth);
 
             try
             {
@@ -1094,7 +1095,7 @@ namespace CalvaNex.PlatForm
         {
             try
             {
-                string baseDir = Path.GetFullPath(Environment.CurrentDirectory + "\\DownloadReceiveFile\\");
+                string baseDir = Path.GetFullPath(Path.Combine(Environment.CurrentDirectory, "DownloadReceiveFile") + Path.DirectorySeparatorChar);
                 string fullPath = Path.GetFullPath(baseDir + name);
                 return fullPath.StartsWith(baseDir, StringComparison.OrdinalIgnoreCase) ? fullPath : null;
             }

@@ -90,7 +90,7 @@ namespace CalvaNex.PlatForm.Service
                 // Downloads resolve against the current working directory, while SWF files resolve
                 // against the application base directory. Changing the working directory moves
                 // only the former.
-                string DownPath = Environment.CurrentDirectory + "\\DownloadReceiveFile";
+                string DownPath = System.IO.Path.Combine(Environment.CurrentDirectory, "DownloadReceiveFile");
                 for (int i = 0; i < fileNames.Count(); i++)
                 {
                     // This rewrites the caller's array in place. If a later name fails the check,
@@ -135,7 +135,7 @@ namespace CalvaNex.PlatForm.Service
                 {
                     // Only flag 0 carries a file name and is confined to DownloadReceiveFile.
                     // Every other flag passes data through unchanged.
-                    data = CombineWithinBase(Environment.CurrentDirectory + @"\DownloadReceiveFile", Convert.ToString(data));
+                    data = CombineWithinBase(System.IO.Path.Combine(Environment.CurrentDirectory, "DownloadReceiveFile"), Convert.ToString(data));
                 }
                 _pictureForm.Execute(flag, data);
             }
@@ -427,10 +427,15 @@ namespace CalvaNex.PlatForm.Service
                     _pictureForm.Close();
                     _pictureForm.Dispose();
                 }
-                else if (name.Equals("SImageListForm") && _sImageListForm != null)
+                else if ((name.Equals("SImageListForm") || name.Equals("SImageForm")) && _sImageListForm != null)
                 {
                     _sImageListForm.Close();
                     _sImageListForm.Dispose();
+                }
+                else if (name.Equals("ProgressBarForm") && _progressForm != null)
+                {
+                    _progressForm.Close();
+                    _progressForm.Dispose();
                 }
                 else if (name.Equals("WebForm") && _webForm != null)
                 {
@@ -496,15 +501,15 @@ namespace CalvaNex.PlatForm.Service
                 {
                     // Only the base name is used, so any folder in fileName is dropped. For
                     // example, "lesson.ppt" with NumImage 3 gives
-                    // CurrentDirectory\ImageOfDownloadFile\PPT\lesson\3.jpeg. Every type other
-                    // than PPT goes to the PDF folder.
-                    fPath = Environment.CurrentDirectory + "\\ImageOfDownloadFile\\PPT\\" + System.IO.Path.GetFileNameWithoutExtension(fileName);
+                    // CurrentDirectory\ImageOfDownloadFile\PPT\lesson\3.jpg (slides are exported as
+                    // N.jpg, PDF pages as N.jpeg). Every type other than PPT goes to the PDF folder.
+                    fPath = System.IO.Path.Combine(Environment.CurrentDirectory, "ImageOfDownloadFile", "PPT", System.IO.Path.GetFileNameWithoutExtension(fileName));
                 }
                 else
                 {
-                    fPath = Environment.CurrentDirectory + "\\ImageOfDownloadFile\\PDF\\" + System.IO.Path.GetFileNameWithoutExtension(fileName);
+                    fPath = System.IO.Path.Combine(Environment.CurrentDirectory, "ImageOfDownloadFile", "PDF", System.IO.Path.GetFileNameWithoutExtension(fileName));
                 }
-                fileName = fPath + "\\" + NumImage + ".jpeg";
+                fileName = System.IO.Path.Combine(fPath, NumImage + ((DocumentType)DocumentChecks.DocumentCheck(fileName) == DocumentType.PPT ? ".jpg" : ".jpeg"));
                 if (_pictureForm == null || _pictureForm.IsDisposed)
                 {
                     _pictureForm = new PictureForm();

@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
 using CalvaNex.PlatForm;
@@ -287,6 +288,92 @@ namespace CalvaNex.Tests
                 {
                     Directory.Delete(desktop);
                 }
+            }
+        }
+
+        private static string Document(string name, int onOff, int page = 1)
+        {
+            return "{\"FileName\":\"" + name + "\",\"OnOff\":" + onOff + ",\"IsSendImage\":0,\"PageChange\":{\"NumberPage\":" + page + "}}";
+        }
+
+        [Fact]
+        public void APptShowThatCannotStartTellsThePadFailWithOfficeOrWpsAndIsCanClosePptAnswers()
+        {
+            var ppt = NewName(".ppt");
+            using (var pad = app.Login())
+            {
+                pad.SendFile(ppt, "uuid-" + ppt, new byte[] { 0xD0, 0xCF, 0x11, 0xE0 });
+                pad.Read("25");
+                CacheOfficeOrWpsVersion.IntOfficeVersion = 16;
+                try
+                {
+                    pad.Send("05", Document(ppt, 1));
+                    Assert.Equal("BeginShow", pad.Read("05").Text);
+                    Assert.Equal("Fail", pad.Read("95").Text);
+                    App.WaitFor(() => app.Ui(() => Application.OpenForms.OfType<OfficeDocementView>().All(v => (string)v.Tag != ppt)), "the document window to close");
+                    pad.Send("12", "{\"FileName\":\"" + ppt + "\"}");
+                    var answer = JObject.Parse(pad.Read("12").Text);
+                    Assert.Equal(ppt, (string)answer["FileName"]);
+                    Assert.Equal("true", (string)answer["IsCanClose"]);
+
+                    CacheOfficeOrWpsVersion.IntOfficeVersion = 0;
+                    CacheOfficeOrWpsVersion.IsInstallWPS = true;
+                    pad.Send("05", Document(ppt, 1));
+                    Assert.Equal("Fail", pad.Read("95").Text);
+                }
+                finally
+                {
+                    CacheOfficeOrWpsVersion.IntOfficeVersion = 0;
+                    CacheOfficeOrWpsVersion.IsInstallWPS = false;
+                }
+            }
+        }
+
+        [Fact]
+        public void DocumentControlOpensPagesAndClosesAPdf()
+        {
+            var pdf = NewName(".pdf");
+            using (var pad = app.Login())
+            {
+                SendCourseWarePdf(pad, pdf, 3);
+                CacheOfficeOrWpsVersion.IntOfficeVersion = 16;
+                try
+                {
+                    pad.Send("05", Document(pdf, 1));
+                    var view = App.Wait(() => app.Ui(() => Application.OpenForms.OfType<PdfDocumentView>().FirstOrDefault(v => (string)v.Tag == pdf && v.Visible)), "the PDF window");
+                    Assert.Equal(pdf, app.Ui(() => view.Text));
+                    pad.Send("05", Document(pdf, 0, 2));
+                    pad.Send("05", Document(pdf, -1));
+                    App.WaitFor(() => app.Ui(() => view.IsDisposed), "the PDF window to close");
+                    Assert.Empty(app.Ui(() => Application.OpenForms.OfType<PdfDocumentView>().ToArray()));
+                }
+                finally
+                {
+                    CacheOfficeOrWpsVersion.IntOfficeVersion = 0;
+                }
+            }
+        }
+
+        [Fact]
+        public void CleanAllFormClosesAnUnfinishedTransfersProgressAndThePictures()
+        {
+            var one = NewName(".png");
+            var two = NewName(".png");
+            using (var pad = app.Login())
+            {
+                SendImage(pad, one, 40, 30);
+                SendImage(pad, two, 30, 40);
+                pad.Send("15", one);
+                pad.Send("15", one + "|" + two);
+                App.Wait(() => app.OpenForm<PictureForm>(), "the picture window");
+                App.Wait(() => app.OpenForm<SImageListForm>(), "the image list");
+                // The first of five pages of a file: its info; the rest never comes.
+                var info = Encoding.UTF8.GetBytes("{\"FileName\":\"" + NewName(".pdf") + "\",\"UUID\":\"uuid-cut\",\"Name\":\"cut\",\"FileSize\":250000}00000000");
+                pad.SendRaw(Encoding.UTF8.GetBytes("02").Concat(BitConverter.GetBytes(info.Length)).Concat(BitConverter.GetBytes(5)).Concat(BitConverter.GetBytes(1)).Concat(info).ToArray());
+                pad.Read("09");
+                App.Wait(() => app.OpenForm<ProgressBarForm>(), "the progress window");
+                pad.Send("96", "");
+                App.WaitFor(() => app.OpenForm<ProgressBarForm>() == null && app.OpenForm<PictureForm>() == null && app.OpenForm<SImageListForm>() == null, "the windows to close");
             }
         }
     }

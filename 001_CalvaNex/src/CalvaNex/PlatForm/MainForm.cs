@@ -671,6 +671,18 @@ namespace CalvaNex.PlatForm
                         docView.OpenDocument(fileName, documentInfo);
                     }));
                 }
+                else if (DocumentType.PDF == DocumentChecks.DocumentCheck(fileName))
+                {
+                    this.Invoke(new Action(() =>
+                    {
+                        PdfDocumentView pdfView = new PdfDocumentView();
+                        dicPDFDocumentForm.Add(fileName, pdfView);
+                        pdfView.Tag = fileName;
+                        pdfView.Text = fileName;
+                        pdfView.Show();
+                        pdfView.OpenPDF(fileName, documentInfo);
+                    }));
+                }
             }
             catch (Exception ex)
             {

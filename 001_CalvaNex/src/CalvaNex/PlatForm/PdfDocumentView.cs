@@ -40,7 +40,7 @@ namespace CalvaNex.PlatForm
         {
             try
             {
-                string dir = Environment.CurrentDirectory + "\\DownloadReceiveFile\\" + fileName;
+                string dir = System.IO.Path.Combine(Environment.CurrentDirectory, "DownloadReceiveFile", fileName);
                 if (DocumentType.PDF == DocumentChecks.DocumentCheck(fileName))
                 {
                     // Acrobat is given the 8.3 short form of the path. A zero return means the

@@ -208,6 +208,7 @@ namespace CalvaNex.PlatForm.Service
             catch (Exception ex)
             {
                 LoggerUtil.GetInstance().Error("打开wps文件失败", ex);
+                WPSPPTMessageSendBack("Fail", "95");
             }
         }
 

@@ -422,12 +422,12 @@ namespace CalvaNex.PlatForm.Service
             {
                 // Names are matched exactly and case-sensitively. An unknown name, or a form never
                 // opened, does nothing.
-                if (name.Equals("PictureForm") && _pictureForm != null)
+                if ((name.Equals("PictureForm") || name.Equals("SImageForm")) && _pictureForm != null)
                 {
                     _pictureForm.Close();
                     _pictureForm.Dispose();
                 }
-                else if ((name.Equals("SImageListForm") || name.Equals("SImageForm")) && _sImageListForm != null)
+                else if (name.Equals("SImageListForm") && _sImageListForm != null)
                 {
                     _sImageListForm.Close();
                     _sImageListForm.Dispose();

@@ -48,10 +48,12 @@ namespace CalvaNex.Tests
         }
 
         /// <summary>An image the pad sends as a file (02); "25" comes once it is written.</summary>
-        private static void SendImage(Pad pad, string name, int width, int height)
+        private static byte[] SendImage(Pad pad, string name, int width, int height)
         {
-            pad.SendFile(name, "uuid-" + name, Picture(width, height, ImageFormat.Png));
+            var data = Picture(width, height, ImageFormat.Png);
+            pad.SendFile(name, "uuid-" + name, data);
             pad.Read("25");
+            return data;
         }
 
         private static Chart ChartOf(Form form)
@@ -208,8 +210,8 @@ namespace CalvaNex.Tests
                 pad.Send("24", Stroke(3, 0, 0));
                 App.WaitFor(() => SeriesOf(picture).Length == 0, "the picture cleared");
 
-                var board = app.Ui(() => Application.OpenForms.OfType<DrawingBoard>().Single());
                 pad.Send("24", Stroke(0, 7, 1, 5, "#FF0000", 10, 10, 20, 20));
+                var board = App.Wait(() => app.Ui(() => Application.OpenForms.OfType<DrawingBoard>().FirstOrDefault()), "the drawing board");
                 pad.Send("24", Stroke(1, 8, 1, 0, null, 30, 30, 60, 50));
                 App.WaitFor(() => SeriesOf(board).Select(s => s.Name).OrderBy(n => n).SequenceEqual(new[] { "Ch7", "Ch8" }), "two strokes on the board");
                 Assert.Equal(5, SeriesOf(board).Single(s => s.Name == "Ch7").BorderWidth);
@@ -275,10 +277,10 @@ namespace CalvaNex.Tests
             {
                 using (var pad = app.Login())
                 {
-                    SendImage(pad, name, 40, 30);
+                    var data = SendImage(pad, name, 40, 30);
                     pad.Send("27", name);
                     App.WaitFor(() => File.Exists(Path.Combine(desktop, name)) && !File.Exists(Received(name)), "the image on the Desktop");
-                    Assert.Equal(Picture(40, 30, ImageFormat.Png), File.ReadAllBytes(Path.Combine(desktop, name)));
+                    Assert.Equal(data, File.ReadAllBytes(Path.Combine(desktop, name)));
                 }
             }
             finally
@@ -311,10 +313,14 @@ namespace CalvaNex.Tests
                     Assert.Equal("BeginShow", pad.Read("05").Text);
                     Assert.Equal("Fail", pad.Read("95").Text);
                     App.WaitFor(() => app.Ui(() => Application.OpenForms.OfType<OfficeDocementView>().All(v => (string)v.Tag != ppt)), "the document window to close");
-                    pad.Send("12", "{\"FileName\":\"" + ppt + "\"}");
-                    var answer = JObject.Parse(pad.Read("12").Text);
-                    Assert.Equal(ppt, (string)answer["FileName"]);
-                    Assert.Equal("true", (string)answer["IsCanClose"]);
+                    // The open stores OpenClose (after BeginShow) once it has told the pad.
+                    App.WaitFor(() =>
+                    {
+                        pad.Send("12", "{\"FileName\":\"" + ppt + "\"}");
+                        var answer = JObject.Parse(pad.Read("12").Text);
+                        Assert.Equal(ppt, (string)answer["FileName"]);
+                        return (string)answer["IsCanClose"] == "true";
+                    }, "the show to be closable");
 
                     CacheOfficeOrWpsVersion.IntOfficeVersion = 0;
                     CacheOfficeOrWpsVersion.IsInstallWPS = true;

@@ -1368,6 +1368,7 @@ namespace CalvaNex.PlatForm
                         else
                         {
                             frmMedia.Close();
+                            activedForms.Remove(moModel.MediaID);
                             return;
                         }
                         break;

@@ -1,0 +1,126 @@
+using System;
+using System.Diagnostics;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+using CalvaNex.PlatForm;
+using CalvaNex.Strings;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace CalvaNex.Tests
+{
+    [Collection("App")]
+    public class MediaTests
+    {
+        private readonly App app;
+
+        public MediaTests(App app)
+        {
+            this.app = app;
+        }
+
+        // Debian's libvlc, to read the state of the player the program made: 3 playing, 4 paused.
+        [DllImport("libvlc.so.5")] private static extern int libvlc_media_player_get_state(IntPtr player);
+        [DllImport("libvlc.so.5")] private static extern long libvlc_media_player_get_time(IntPtr player);
+        [DllImport("libvlc.so.5")] private static extern int libvlc_audio_get_volume(IntPtr player);
+
+        private static Process Ffmpeg(string args)
+        {
+            return Process.Start(new ProcessStartInfo("ffmpeg", "-hide_banner -loglevel error -y " + args) { UseShellExecute = false });
+        }
+
+        /// <summary>A 20-second clip of one colour, as the pad would have sent it, in the download folder.</summary>
+        private static string Clip(string colour)
+        {
+            var path = Path.Combine(Environment.CurrentDirectory, FilePathConstant.DownloadReceiveFile.ToString(), colour + "-" + Guid.NewGuid().ToString("N") + ".avi");
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            using (var ffmpeg = Ffmpeg("-f lavfi -i color=c=" + colour + ":size=160x120:rate=10 -t 20 -c:v mjpeg \"" + path + "\""))
+            {
+                ffmpeg.WaitForExit();
+            }
+            return path;
+        }
+
+        private static string Media(string id, string path, string items)
+        {
+            return new JObject { ["MediaID"] = id, ["MediaName"] = Path.GetFileName(path), ["MediaPath"] = Path.GetDirectoryName(path), ["KVPItems"] = JObject.Parse("{" + items + "}") }.ToString();
+        }
+
+        /// <summary>Whether the middle of what the window shows on the screen is near the colour.</summary>
+        private bool Shows(Form form, Color colour)
+        {
+            var rect = app.Ui(() => Rectangle.Intersect(form.RectangleToScreen(form.ClientRectangle), Screen.PrimaryScreen.Bounds));
+            using (var pixel = new Bitmap(1, 1))
+            {
+                using (var g = Graphics.FromImage(pixel))
+                {
+                    g.CopyFromScreen(rect.X + rect.Width / 2, rect.Y + rect.Height / 2, 0, 0, new Size(1, 1));
+                }
+                var c = pixel.GetPixel(0, 0);
+                return Math.Abs(c.R - colour.R) < 60 && Math.Abs(c.G - colour.G) < 60 && Math.Abs(c.B - colour.B) < 60;
+            }
+        }
+
+        private FrmVLCMediaPlayer Player()
+        {
+            return App.Wait(() => app.OpenForm<FrmVLCMediaPlayer>(), "the player");
+        }
+
+        [Fact]
+        public void MediaPlaysPausesSeeksSetsTheVolumeAndStopsAndAMissingFileClosesItsPlayer()
+        {
+            var clip = Clip("red");
+            var missing = Path.Combine(Path.GetDirectoryName(clip), "missing.avi");
+            var id = Guid.NewGuid().ToString("N");
+            using (var pad = app.Login())
+            {
+                pad.Send("10", Media(id, missing, "\"Play\":1"));
+                pad.Send("10", Media(id, clip, "\"Play\":1"));
+                var started = JObject.Parse(pad.Read("10").Text);
+                Assert.Equal(20, (double)started["VideoAllTimes"]);
+                Assert.Equal(id, (string)started["UUID"]);
+                var form = Player();
+                Assert.Equal(Path.GetFileName(clip), app.Ui(() => form.Text));
+                App.WaitFor(() => Shows(form, Color.Red), "the clip on the screen");
+                var player = app.Ui(() => (IntPtr)typeof(FrmVLCMediaPlayer).GetField("libvlc_media_player", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form));
+                pad.Send("10", Media(id, clip, "\"Pause\":1"));
+                App.WaitFor(() => libvlc_media_player_get_state(player) == 4, "the pause");
+                pad.Send("10", Media(id, clip, "\"Locate\":12,\"Volume\":30,\"Restore\":1"));
+                App.WaitFor(() => libvlc_media_player_get_state(player) == 3 && libvlc_media_player_get_time(player) >= 12000 && libvlc_audio_get_volume(player) == 30, "the seek, the volume and the restore");
+
+                pad.Send("10", Media(id, missing, "\"Play\":1"));
+                App.WaitFor(() => form.IsDisposed && app.OpenForm<FrmVLCMediaPlayer>() == null, "the player to close");
+                pad.Send("10", Media(id, clip, "\"Play\":1"));
+                Assert.Equal(id, (string)JObject.Parse(pad.Read("10").Text)["UUID"]);
+                form = Player();
+                app.Ui(() => { form.Close(); return 0; });
+                pad.Send("10", Media(id, clip, "\"Play\":1"));
+                Assert.Equal(id, (string)JObject.Parse(pad.Read("10").Text)["UUID"]);
+                form = Player();
+                pad.Send("10", Media(id, clip, "\"Stop\":1"));
+                App.WaitFor(() => form.IsDisposed && app.OpenForm<FrmVLCMediaPlayer>() == null, "the player to stop");
+            }
+        }
+
+        [Fact]
+        public void FtpMediaPlaySetsTheAddressTheNextPlayUses()
+        {
+            var clip = Clip("blue");
+            var id = Guid.NewGuid().ToString("N");
+            using (var pad = app.Login())
+            {
+                pad.Send("42", new JObject { ["Path"] = new Uri(clip).AbsoluteUri, ["Name"] = "lesson.avi" }.ToString());
+                pad.Send("10", Media(id, Path.Combine(Path.GetDirectoryName(clip), "lesson.avi"), "\"Play\":1"));
+                Assert.Equal(20, (double)JObject.Parse(pad.Read("10").Text)["VideoAllTimes"]);
+                var form = Player();
+                App.WaitFor(() => Shows(form, Color.Blue), "the clip on the screen");
+                pad.Send("10", Media(id, clip, "\"Stop\":1"));
+                App.WaitFor(() => form.IsDisposed && CacheFtpPath.FtpPath == string.Empty, "the player to stop");
+            }
+        }
+    }
+}

@@ -1,13 +1,16 @@
 using System;
 using System.Diagnostics;
 using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using CalvaNex.PlatForm;
 using CalvaNex.Strings;
+using CalvaNex.Utility;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -17,6 +20,7 @@ namespace CalvaNex.Tests
     public class MediaTests
     {
         private readonly App app;
+        private readonly int livePort = GlobalConfig.AppSettings.NetworkLive.UDP_Live_Port;
 
         public MediaTests(App app)
         {
@@ -120,6 +124,64 @@ namespace CalvaNex.Tests
                 App.WaitFor(() => Shows(form, Color.Blue), "the clip on the screen");
                 pad.Send("10", Media(id, clip, "\"Stop\":1"));
                 App.WaitFor(() => form.IsDisposed && CacheFtpPath.FtpPath == string.Empty, "the player to stop");
+            }
+        }
+
+        [Fact]
+        public void LivePlaysTheUdpStreamOnTheLivePortAndStops()
+        {
+            using (var pad = app.Login())
+            {
+                pad.Send("23", "O");
+                var form = App.Wait(() => app.OpenForm<FrmLiveVLC>(), "the live window");
+                using (var stream = Ffmpeg("-re -f lavfi -i color=c=lime:size=160x120:rate=10 -t 30 -c:v mpeg2video -f mpegts udp://127.0.0.1:" + livePort))
+                {
+                    App.WaitFor(() => Shows(form, Color.Lime), "the stream on the screen");
+                    pad.Send("23", "C");
+                    App.WaitFor(() => form.IsDisposed && app.OpenForm<FrmLiveVLC>() == null, "the live window to close");
+                    stream.Kill();
+                }
+            }
+        }
+
+        [Fact]
+        public void LiveUdpShowsTheFramesSentToTheLivePortAndCloses()
+        {
+            using (var pad = app.Login())
+            using (var udp = new UdpClient())
+            {
+                pad.Send("22", "{\"Flag\":1}");
+                var form = App.Wait(() => app.OpenForm<FrmLive>(), "the live view");
+                foreach (var colour in new[] { Color.Red, Color.Blue })
+                {
+                    using (var image = new Bitmap(64, 48))
+                    using (var jpeg = new MemoryStream())
+                    {
+                        using (var g = Graphics.FromImage(image))
+                        {
+                            g.Clear(colour);
+                        }
+                        image.Save(jpeg, ImageFormat.Jpeg);
+                        udp.Send(jpeg.ToArray(), (int)jpeg.Length, "127.0.0.1", livePort);
+                    }
+                    App.WaitFor(() => Shows(form, colour), "the frame on the screen");
+                }
+                pad.Send("22", "{\"Flag\":2}");
+                App.WaitFor(() => form.IsDisposed && app.OpenForm<FrmLive>() == null, "the live view to close");
+            }
+        }
+
+        [Fact]
+        public void SwfMediaOpensAWindowNamingTheCourseFileAndClosesIt()
+        {
+            using (var pad = app.Login())
+            {
+                pad.Send("21", "{\"Type\":1,\"FileName\":\"animation.swf\"}");
+                var form = App.Wait(() => app.OpenForm<SWFMediaPlayerForm>(), "the SWF window");
+                var path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, FilePathConstant.COURSE.ToString(), "animation.swf");
+                Assert.Contains(path, app.Ui(() => form.Controls.OfType<Label>().Single().Text));
+                pad.Send("21", "{\"Type\":2}");
+                App.WaitFor(() => form.IsDisposed && app.OpenForm<SWFMediaPlayerForm>() == null, "the SWF window to close");
             }
         }
     }

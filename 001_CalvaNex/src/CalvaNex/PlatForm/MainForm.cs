@@ -1464,7 +1464,7 @@ namespace CalvaNex.PlatForm
                 case (byte)111:
                     this.frmLiveVLC.Show();
 
-                    string url = "udp://@:61313";
+                    string url = "udp://@:" + GlobalConfig.AppSettings.NetworkLive.UDP_Live_Port;
                     this.frmLiveVLC.Play(url);
                     break;
 

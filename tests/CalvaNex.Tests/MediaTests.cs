@@ -4,9 +4,11 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.InteropServices;
+using System.Threading;
 using System.Windows.Forms;
 using CalvaNex.PlatForm;
 using CalvaNex.Strings;
@@ -110,20 +112,91 @@ namespace CalvaNex.Tests
             }
         }
 
+        /// <summary>The pad's FTP server, as far as libvlc asks of it: one file, sent in extended passive mode.</summary>
+        private static TcpListener Ftp(byte[] file)
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            new Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                    {
+                        var client = listener.AcceptTcpClient();
+                        new Thread(() => Serve(client, file)) { IsBackground = true }.Start();
+                    }
+                }
+                catch (SocketException)
+                {
+                }
+            }) { IsBackground = true }.Start();
+            return listener;
+        }
+
+        private static void Serve(TcpClient client, byte[] file)
+        {
+            TcpListener data = null;
+            using (client)
+            using (var reader = new StreamReader(client.GetStream()))
+            using (var writer = new StreamWriter(client.GetStream()) { AutoFlush = true, NewLine = "\r\n" })
+            {
+                try
+                {
+                    writer.WriteLine("220 ready");
+                    for (string line; (line = reader.ReadLine()) != null;)
+                    {
+                        if (line.StartsWith("USER")) writer.WriteLine("230 logged in");
+                        else if (line.StartsWith("TYPE") || line == "EPSV ALL") writer.WriteLine("200 binary, extended passive");
+                        else if (line.StartsWith("SIZE")) writer.WriteLine("213 " + file.Length);
+                        else if (line == "EPSV")
+                        {
+                            data = new TcpListener(IPAddress.Loopback, 0);
+                            data.Start();
+                            writer.WriteLine("229 passive (|||" + ((IPEndPoint)data.LocalEndpoint).Port + "|)");
+                        }
+                        else if (line.StartsWith("RETR"))
+                        {
+                            writer.WriteLine("150 sending");
+                            using (var transfer = data.AcceptTcpClient())
+                            {
+                                transfer.GetStream().Write(file, 0, file.Length);
+                            }
+                            data.Stop();
+                            writer.WriteLine("226 sent");
+                        }
+                        else writer.WriteLine("502 not here");
+                    }
+                }
+                catch (IOException)
+                {
+                }
+            }
+        }
+
         [Fact]
         public void FtpMediaPlaySetsTheAddressTheNextPlayUses()
         {
             var clip = Clip("blue");
+            var ftp = Ftp(File.ReadAllBytes(clip));
+            File.Delete(clip);
             var id = Guid.NewGuid().ToString("N");
-            using (var pad = app.Login())
+            try
             {
-                pad.Send("42", new JObject { ["Path"] = new Uri(clip).AbsoluteUri, ["Name"] = "lesson.avi" }.ToString());
-                pad.Send("10", Media(id, Path.Combine(Path.GetDirectoryName(clip), "lesson.avi"), "\"Play\":1"));
-                Assert.Equal(20, (double)JObject.Parse(pad.Read("10").Text)["VideoAllTimes"]);
-                var form = Player();
-                App.WaitFor(() => Shows(form, Color.Blue), "the clip on the screen");
-                pad.Send("10", Media(id, clip, "\"Stop\":1"));
-                App.WaitFor(() => form.IsDisposed && CacheFtpPath.FtpPath == string.Empty, "the player to stop");
+                using (var pad = app.Login())
+                {
+                    pad.Send("42", "{\"Path\":\"ftp://127.0.0.1:" + ((IPEndPoint)ftp.LocalEndpoint).Port + "/lesson.avi\",\"Name\":\"lesson.avi\"}");
+                    pad.Send("10", Media(id, clip, "\"Play\":1"));
+                    Assert.Equal(20, (double)JObject.Parse(pad.Read("10").Text)["VideoAllTimes"]);
+                    var form = Player();
+                    App.WaitFor(() => Shows(form, Color.Blue), "the clip on the screen");
+                    pad.Send("10", Media(id, clip, "\"Stop\":1"));
+                    App.WaitFor(() => form.IsDisposed && app.OpenForm<FrmVLCMediaPlayer>() == null, "the player to stop");
+                }
+            }
+            finally
+            {
+                ftp.Stop();
             }
         }
 

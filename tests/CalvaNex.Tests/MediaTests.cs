@@ -84,6 +84,7 @@ namespace CalvaNex.Tests
             var id = Guid.NewGuid().ToString("N");
             using (var pad = app.Login())
             {
+                // A missing file's player never shows, and its id plays the clip afterwards.
                 pad.Send("10", Media(id, missing, "\"Play\":1"));
                 pad.Send("10", Media(id, clip, "\"Play\":1"));
                 var started = JObject.Parse(pad.Read("10").Text);
@@ -98,6 +99,7 @@ namespace CalvaNex.Tests
                 pad.Send("10", Media(id, clip, "\"Locate\":12,\"Volume\":30,\"Restore\":1"));
                 App.WaitFor(() => libvlc_media_player_get_state(player) == 3 && libvlc_media_player_get_time(player) >= 12000 && libvlc_audio_get_volume(player) == 30, "the seek, the volume and the restore");
 
+                // A missing file closes a shown player; neither it nor one the teacher closed is played again.
                 pad.Send("10", Media(id, missing, "\"Play\":1"));
                 App.WaitFor(() => form.IsDisposed && app.OpenForm<FrmVLCMediaPlayer>() == null, "the player to close");
                 pad.Send("10", Media(id, clip, "\"Play\":1"));

@@ -8,7 +8,7 @@ using CalvaNex.Utility;
 namespace CalvaNex.PlatForm.Command
 {
     /// <summary>
-    /// 影音操作：播放、暂停、恢复、停止、定位、音量，转换为影音操作对象
+    /// 影音操作（播放、停止、暂停、恢复、定位、音量）：传过来的数据直接转换为影音操作对象发布
     /// </summary>
     [LogTimeCommandFilter]
     [LoggedInValidationFilter]

@@ -1380,6 +1380,7 @@ namespace CalvaNex.PlatForm
                         else
                         {
                             frmMedia.Close();
+                            activedForms.Remove(moModel.MediaID);
                             return;
                         }
                         break;
@@ -1475,7 +1476,7 @@ namespace CalvaNex.PlatForm
                 case (byte)111:
                     this.frmLiveVLC.Show();
 
-                    string url = "udp://@:61313";
+                    string url = "udp://@:" + GlobalConfig.AppSettings.NetworkLive.UDP_Live_Port;
                     this.frmLiveVLC.Play(url);
                     break;
 

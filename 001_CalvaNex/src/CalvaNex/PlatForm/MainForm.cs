@@ -822,7 +822,7 @@ namespace CalvaNex.PlatForm
                 }
                 if (randomGroupResult != null)
                 {
-                    randomGroupResult.Hide();
+                    this.Invoke(new Action(() => randomGroupResult.Hide()));
                     randomGroupResult = null;
                 }
             }
@@ -1182,7 +1182,7 @@ namespace CalvaNex.PlatForm
             activedForms.Clear();
             pausedPlayerDic.Clear();
 
-            TimeControlManager.Instance.Excute(new TimeControlInfo() { Flag = "C" });
+            TimeControlManager.Instance.Excute(new TimeControlInfo() { Flag = "R" });
 
             //清除学生截图缓存
             ClearResource.ClearCacheResourceOfImage();

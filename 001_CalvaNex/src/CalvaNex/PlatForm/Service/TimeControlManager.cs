@@ -1,3 +1,4 @@
+using System;
 using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
@@ -6,8 +7,8 @@ using CalvaNex.Strings.Models;
 namespace CalvaNex.PlatForm.Service
 {
     /// <summary>
-    /// 计时器（命令41）：大屏右上角的秒表窗口。Flag S 从零开始计时（窗口未开则打开），
-    /// P 暂停，C 关闭（断开时主窗口也发 C）。须在界面线程调用。
+    /// 计时器（命令41）：大屏右上角的秒表窗口。Flag 按 ControlType：S 从零开始计时（窗口未开则打开），
+    /// P 暂停，C 继续，R 结束并关闭（断开时主窗口也发 R）。须在界面线程调用。
     /// </summary>
     public class TimeControlManager
     {
@@ -23,13 +24,14 @@ namespace CalvaNex.PlatForm.Service
 
         public void Excute(TimeControlInfo timeControlInfo)
         {
-            if (timeControlInfo == null)
+            ControlType controlType;
+            if (timeControlInfo == null || !Enum.TryParse(timeControlInfo.Flag, out controlType))
             {
                 return;
             }
-            switch (timeControlInfo.Flag)
+            switch (controlType)
             {
-                case "S":
+                case ControlType.S:
                     if (_timeForm == null || _timeForm.IsDisposed)
                     {
                         _timeForm = new TimeForm();
@@ -37,13 +39,19 @@ namespace CalvaNex.PlatForm.Service
                     }
                     _timeForm.Begin();
                     break;
-                case "P":
+                case ControlType.P:
                     if (_timeForm != null && !_timeForm.IsDisposed)
                     {
                         _timeForm.Pause();
                     }
                     break;
-                case "C":
+                case ControlType.C:
+                    if (_timeForm != null && !_timeForm.IsDisposed)
+                    {
+                        _timeForm.Continue();
+                    }
+                    break;
+                case ControlType.R:
                     if (_timeForm != null)
                     {
                         _timeForm.Close();
@@ -83,6 +91,12 @@ namespace CalvaNex.PlatForm.Service
                 watch.Restart();
                 timer.Start();
                 ShowTime();
+            }
+
+            public void Continue()
+            {
+                watch.Start();
+                timer.Start();
             }
 
             public void Pause()

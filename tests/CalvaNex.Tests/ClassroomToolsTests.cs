@@ -178,6 +178,17 @@ namespace CalvaNex.Tests
         }
 
         [Fact]
+        public void OnlineStudentCountsTheKeypadsWhoseHeartbeatReachedTheBase()
+        {
+            using (var pad = PadWithClass("心跳班", "吴一", "郑二", "王三"))
+            {
+                BaseManager.GetInstance().Receive(ResponseStatus.SUCCESS, new BaseModel { Cmd = 0x26, MacAddress = Encoding.ASCII.GetBytes("C2") });
+                pad.Send("34", "");
+                Assert.Equal("1,3", pad.Read("34").Text);
+            }
+        }
+
+        [Fact]
         public void TheBaseStationLabelShowsTheBasesChannel()
         {
             BaseManager.GetInstance().Receive(ResponseStatus.SUCCESS, new SDBIModel { BaseSN = "B1", BaseName = "一号基站", Channel = 7, MacAddress = new byte[] { 1, 2, 3, 4 } });

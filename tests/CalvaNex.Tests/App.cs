@@ -62,6 +62,12 @@ namespace CalvaNex.Tests
             Wait(() => probe() ? "" : null, what, seconds);
         }
 
+        /// <summary>All the text a control and its children show.</summary>
+        public static string Texts(Control control)
+        {
+            return control.Text + " " + string.Join(" ", control.Controls.Cast<Control>().Select(Texts));
+        }
+
         public T Ui<T>(Func<T> f)
         {
             return (T)Form.Invoke(f);

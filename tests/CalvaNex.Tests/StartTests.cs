@@ -26,14 +26,9 @@ namespace CalvaNex.Tests
             this.app = app;
         }
 
-        private static string Texts(Control control)
-        {
-            return control.Text + " " + string.Join(" ", control.Controls.Cast<Control>().Select(Texts));
-        }
-
         private string Screen()
         {
-            return app.Ui(() => Texts(app.Form));
+            return app.Ui(() => App.Texts(app.Form));
         }
 
         private Control Shown()
@@ -86,7 +81,7 @@ namespace CalvaNex.Tests
                 App.WaitFor(() => Screen().Contains("赵老师"), "the teacher's name");
                 pad.Send("03", "{\"cName\":\"五年级一班\",\"students\":[{\"name\":\"王五\",\"sn\":\"S5\",\"sNumber\":\"5\"}]}");
                 var attend = App.Wait(() => app.OpenForm<AttendClassForm>(), "the class window");
-                Assert.Contains("五年级一班", app.Ui(() => Texts(attend)));
+                Assert.Contains("五年级一班", app.Ui(() => App.Texts(attend)));
             }
         }
 

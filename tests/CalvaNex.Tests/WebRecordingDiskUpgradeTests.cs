@@ -25,11 +25,6 @@ namespace CalvaNex.Tests
             this.app = app;
         }
 
-        private static string Texts(Control control)
-        {
-            return control.Text + " " + string.Join(" ", control.Controls.Cast<Control>().Select(Texts));
-        }
-
         [Fact]
         public void HtmlViewSevenSendsTheSnapshotAndShowsItAndEightCloses()
         {
@@ -59,7 +54,7 @@ namespace CalvaNex.Tests
                 App.WaitFor(() => Memory.ClassName == "答题屏测试班", "the class");
                 pad.Send("20", "{\"cmd\":1}");
                 var screen = App.Wait(() => app.OpenForm<WebAnswerForm>(), "the answer window");
-                var text = app.Ui(() => Texts(screen));
+                var text = app.Ui(() => App.Texts(screen));
                 Assert.Contains("孙八", text);
                 Assert.Contains("周九", text);
                 Assert.Contains("已答 0 / 2", text);
@@ -181,7 +176,7 @@ namespace CalvaNex.Tests
                     pad.Read("25");
                     pad.Send("35", "{\"FileName\":\"" + name + "\"}");
                     var window = App.Wait(() => app.OpenForm<FrmUpgrading>(), "the upgrade window");
-                    App.WaitFor(() => app.Ui(() => Texts(window)).Contains("升级完成"), "the upgrade to finish");
+                    App.WaitFor(() => app.Ui(() => App.Texts(window)).Contains("升级完成"), "the upgrade to finish");
                     Assert.Equal("新版本", File.ReadAllText(target));
                     App.WaitFor(() => app.OpenForm<FrmUpgrading>() == null, "the upgrade window to close");
                 }
@@ -209,7 +204,7 @@ namespace CalvaNex.Tests
                 using (var pad = app.Login())
                 {
                     pad.Send("20", "{\"cmd\":3}");
-                    App.WaitFor(() => app.Ui(() => Texts(debug)).Contains("Key:20-Page:1-PCount:1-Body:{\"cmd\":3}"), "the command in the debug window");
+                    App.WaitFor(() => app.Ui(() => App.Texts(debug)).Contains("Key:20-Page:1-PCount:1-Body:{\"cmd\":3}"), "the command in the debug window");
                 }
             }
             finally

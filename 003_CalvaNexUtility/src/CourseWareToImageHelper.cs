@@ -338,6 +338,7 @@ namespace CalvaNex.Utility
             //解析pdf文件流，找到pdf总页数
             var reader = new System.IO.StreamReader(new FileStream(pdfFileName, System.IO.FileMode.Open, System.IO.FileAccess.Read));
             string content = reader.ReadToEnd();
+            reader.Close();
             System.Text.RegularExpressions.Regex regSearch = new System.Text.RegularExpressions.Regex(@"/Type\s*/Page[^s]");
             System.Text.RegularExpressions.MatchCollection matchCollection = regSearch.Matches(content);
 

@@ -58,6 +58,13 @@ namespace CalvaNex.Tests
             return app.Ui(() => All(form).OfType<RandomGroupControl>().Select(c => c.GroupName + ":" + string.Join(",", All(c).OfType<FlowLayoutPanel>().Single().Controls.Cast<Control>().Select(l => l.Text))).ToArray());
         }
 
+        /// <summary>Each card lies in the table and shows its members' names whole.</summary>
+        private bool CardsFit(Form form)
+        {
+            return app.Ui(() => All(form).OfType<RandomGroupControl>().All(c => c.Parent.ClientRectangle.Contains(c.Bounds)
+                && All(c).OfType<Label>().All(l => l.Parent.ClientRectangle.Contains(l.Bounds) && l.PreferredWidth <= l.Width)));
+        }
+
         [Fact]
         public void RandomAnswerRollsOverTheClassStopsOnThePickAndHides()
         {
@@ -110,8 +117,18 @@ namespace CalvaNex.Tests
                 Assert.Equal(answered, Cards(result));
                 var bounds = app.Ui(() => All(result).OfType<RandomGroupControl>().Select(c => c.Bounds).ToArray());
                 Assert.False(bounds[0].IntersectsWith(bounds[1]));
+                Assert.True(CardsFit(result));
                 App.WaitFor(() => app.OpenForm<RandomGroup>() == null, "the grouping window to hide");
 
+                pad.Send("43", "{\"Flag\":\"C\"}");
+                App.WaitFor(() => app.OpenForm<RandomGroupResult>() == null, "the result window to close");
+
+                groups = "[{\"GroupName\":\"第一小组\"},{\"GroupName\":\"第二小组\"},{\"GroupName\":\"第三小组\"}]";
+                pad.Send("43", "{\"Flag\":\"S\",\"Groups\":" + groups + "}");
+                pad.Send("43", "{\"Flag\":\"P\",\"Groups\":" + groups + "}");
+                pad.Read("43");
+                result = App.Wait(() => app.OpenForm<RandomGroupResult>(), "the result window");
+                Assert.True(CardsFit(result));
                 pad.Send("43", "{\"Flag\":\"C\"}");
                 App.WaitFor(() => app.OpenForm<RandomGroupResult>() == null, "the result window to close");
 

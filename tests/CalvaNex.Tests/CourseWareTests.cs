@@ -75,6 +75,9 @@ namespace CalvaNex.Tests
                     Assert.Equal(new[] { "1.jpeg", "2.jpeg", "3.jpeg" }, archive.Entries.Select(e => e.FullName).OrderBy(n => n));
                     Assert.All(archive.Entries, e => Assert.Equal(0xFF, e.Open().ReadByte()));
                 }
+                // The same file again: the first conversion let go of it.
+                pad.SendFile(name, "uuid-pdf", Pdf(3));
+                Assert.Equal(name, (string)ReadFile(pad, "02").Info["FileName"]);
             }
         }
 

@@ -148,6 +148,8 @@ namespace CalvaNex.Tests
                         Assert.Equal(new[] { "1.jpeg", "2.jpeg" }, archive.Entries.Select(e => e.FullName).OrderBy(n => n));
                     }
                     Assert.Equal(File.ReadAllBytes(file), File.ReadAllBytes(Path.Combine(Environment.CurrentDirectory, FilePathConstant.DownloadReceiveFile, name)));
+                    pad.Send("46", new JObject { ["FilePath"] = file, ["UUID"] = "uuid-usb" }.ToString());
+                    Assert.Equal(name, (string)CourseWareTests.ReadFile(pad, "02").Info["FileName"]);
                 }
             }
             finally

@@ -94,9 +94,10 @@ namespace CalvaNex.PlatForm
         /// <param name="column">列</param>
         private void DynamicLayout(int row, int column)
         {
-            // Styles are appended, not replaced, so the call from Load adds to the styles made
-            // here, while RowCount and ColumnCount are overwritten. Equal Percent values share the
-            // space evenly.
+            // Styles are replaced, so the call from Load drops the styles made by the constructor.
+            // Equal Percent values share the space evenly.
+            layoutPanel.RowStyles.Clear();
+            layoutPanel.ColumnStyles.Clear();
             for (int i = 0; i < row; i++)
             {
                 layoutPanel.RowStyles.Add(new RowStyle(SizeType.Percent, 100));
@@ -123,8 +124,8 @@ namespace CalvaNex.PlatForm
             if (Groups.Count() == 2)
             {
                 DynamicLayout(5, 6);
-                // index starts at 2, so 1 + index - 2 puts the two cards at columns 1 and 2 of row
-                // 1.
+                // index starts at 2, so 1 + (index - 2) * 2 puts the two cards at columns 1 and 3 of
+                // row 1.
                 int index = 2;
                 foreach (var g in Groups)
                 {
@@ -133,7 +134,7 @@ namespace CalvaNex.PlatForm
                     control.GroupMembers = g.GroupMembers;
                     control.Width = this.Width / 3;
                     control.Height = this.Height / 2;
-                    layoutPanel.Controls.Add(control, 1 + index - 2, 1);
+                    layoutPanel.Controls.Add(control, 1 + (index - 2) * 2, 1);
                     layoutPanel.SetRowSpan(control, 3);
                     layoutPanel.SetColumnSpan(control, 2);
                     index++;

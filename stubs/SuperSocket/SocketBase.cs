@@ -399,6 +399,7 @@ namespace SuperSocket.SocketBase
         private NetworkStream stream;
         private IReceiveFilter<TRequestInfo> receiveFilter;
         private int closed;
+        private CloseReason closeReason;
 
         protected AppSession()
         {
@@ -526,10 +527,14 @@ namespace SuperSocket.SocketBase
             }
         }
 
+        /// <summary>
+        /// Closes the socket; the session's receive then ends and raises SessionClosed on its own thread.
+        /// </summary>
         internal void Close(CloseReason reason)
         {
             if (Interlocked.Exchange(ref closed, 1) != 0)
                 return;
+            closeReason = reason;
             try
             {
                 client.Close();
@@ -537,15 +542,6 @@ namespace SuperSocket.SocketBase
             catch (Exception)
             {
             }
-            try
-            {
-                OnSessionClosed(reason);
-            }
-            catch (Exception e)
-            {
-                Logger.Error("OnSessionClosed failed.", e);
-            }
-            AppServer.OnSessionClosed((TAppSession)this, reason);
         }
 
         private void ReceiveLoop()
@@ -574,12 +570,12 @@ namespace SuperSocket.SocketBase
                     if (Connected)
                         LogSocketException("Receive failed.", e);
                     Close(CloseReason.SocketError);
-                    return;
+                    break;
                 }
                 if (read == 0)
                 {
                     Close(CloseReason.ClientClosing);
-                    return;
+                    break;
                 }
 
                 IList<TRequestInfo> requests;
@@ -591,15 +587,24 @@ namespace SuperSocket.SocketBase
                 {
                     Logger.Error(string.Format("Session {0}: protocol error.", SessionID), e);
                     Close(CloseReason.ProtocolError);
-                    return;
+                    break;
                 }
                 foreach (var request in requests)
                 {
                     if (!Connected)
-                        return;
+                        break;
                     AppServer.RunRequest((TAppSession)this, request);
                 }
             }
+            try
+            {
+                OnSessionClosed(closeReason);
+            }
+            catch (Exception e)
+            {
+                Logger.Error("OnSessionClosed failed.", e);
+            }
+            AppServer.OnSessionClosed((TAppSession)this, closeReason);
         }
 
         private void LogSocketException(string message, Exception e)

@@ -82,12 +82,16 @@ namespace CalvaNex.Tests
                 pad.Send("03", "{\"cName\":\"五年级一班\",\"students\":[{\"name\":\"王五\",\"sn\":\"S5\",\"sNumber\":\"5\"}]}");
                 var attend = App.Wait(() => app.OpenForm<AttendClassForm>(), "the class window");
                 Assert.Contains("五年级一班", app.Ui(() => App.Texts(attend)));
+                pad.Send("03", "{\"cName\":\"五年级二班\",\"students\":[{\"name\":\"王五\",\"sn\":\"S5\",\"sNumber\":\"5\"}]}");
+                App.WaitFor(() => app.Ui(() => App.Texts(attend)).Contains("五年级二班"), "the second class's name");
             }
         }
 
         [Fact]
         public void DisconnectTellsThePadAndShowsTheQRCodeAgain()
         {
+            var log = Path.Combine(Environment.CurrentDirectory, "logs", "CalvaNex.log");
+            int logged = File.ReadAllBytes(log).Length;
             using (var pad = app.Login())
             {
                 pad.Send("03", "{\"cName\":\"断开测试班\",\"students\":[{\"name\":\"赵六\",\"sn\":\"S6\",\"sNumber\":\"6\"}]}");
@@ -98,6 +102,7 @@ namespace CalvaNex.Tests
                 App.WaitFor(() => Shown() is QRCodeControl, "the QR code");
                 Assert.Null(app.OpenForm<AttendClassForm>());
                 Assert.Empty(Memory.StudentList);
+                Assert.DoesNotContain("DisconnectionClient", Encoding.UTF8.GetString(File.ReadAllBytes(log).Skip(logged).ToArray()));
             }
             using (var pad = app.Login())
             {

@@ -78,6 +78,7 @@ namespace CalvaNex.Tests
                 pad.Send("36", "{\"Flag\":2}");
                 pad.Send("36", "{\"Flag\":4}");
                 App.WaitFor(() => parts().Length == 2, "the second part");
+                Assert.NotNull(app.OpenForm<ScreenRecordingFrm>());
                 Thread.Sleep(1500);
                 var recorded = parts();
                 pad.Send("36", "{\"Flag\":3}");

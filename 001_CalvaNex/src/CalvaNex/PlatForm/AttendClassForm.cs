@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using CalvaNex.Strings;
 
 namespace CalvaNex.PlatForm
 {
@@ -60,6 +61,7 @@ namespace CalvaNex.PlatForm
 
         private void ShowStata()
         {
+            lblClassName.Text = "正在上课：" + Memory.ClassName;
             bool connected = classStata == "connect";
             lblState.Text = connected ? "平板已连接" : "平板已断开";
             lblState.ForeColor = connected ? Color.FromArgb(46, 160, 67) : Color.FromArgb(208, 2, 27);

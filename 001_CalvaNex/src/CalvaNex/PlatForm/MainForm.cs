@@ -1223,7 +1223,7 @@ namespace CalvaNex.PlatForm
             if (ScreenRecordSemaphore.IsRecording)
             {
 
-                FormManager.GetInstance().ScreenRecordingExecute(4);
+                FormManager.GetInstance().ScreenRecordingExecute(3);
                 ScreenRecordingManager.GetInstance().Execute(new ScreenRecordingInfo { Flag = 3 }, true);
                 ScreenRecordSemaphore.IsRecording = false;
             }

@@ -601,7 +601,7 @@ namespace CalvaNex.PlatForm.Service
         {
             try
             {
-                // Operate 1 opens the window, and 3 or 4 close it. Any other value does nothing. A
+                // Operate 1 opens the window, and 3 closes it. Any other value does nothing. A
                 // repeated 1 keeps the existing window.
                 if (operate == 1)
                 {
@@ -613,7 +613,7 @@ namespace CalvaNex.PlatForm.Service
                 }
                 if(_screenRecordFrm!=null)
                 {
-                     if (operate == 4 || operate == 3)
+                     if (operate == 3)
                     {
                         _screenRecordFrm.Close();
                          _screenRecordFrm.Dispose();

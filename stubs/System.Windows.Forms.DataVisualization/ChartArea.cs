@@ -6,20 +6,29 @@ using System.IO;
 
 namespace System.Windows.Forms.DataVisualization.Charting
 {
-    public class ChartArea : ChartNamedElement
+    public enum AxisEnabled
     {
-        private Color backColor = Color.Empty;
+        Auto = 0,
+        True = 1,
+        False = 2,
+    }
+
+    public enum ChartImageWrapMode
+    {
+        Tile = 0,
+        Scaled = 4,
+    }
+
+    public class ChartArea : ChartNamedElement, IDisposable
+    {
         private string backImage = string.Empty;
-        private ChartImageWrapMode backImageWrapMode = ChartImageWrapMode.Tile;
-        private Image image;        // BackImage, read once from its file
-        private bool imageRead;
-        private bool disposed;
+        private Image image;    // BackImage, read when first painted
 
         public ChartArea()
         {
-            AxisX = new Axis { Parent = this };
-            AxisY = new Axis { Parent = this };
-            Position = new ElementPosition { Parent = this };
+            AxisX = new Axis(this);
+            AxisY = new Axis(this);
+            Position = new ElementPosition();
         }
 
         public ChartArea(string name) : this()
@@ -27,181 +36,108 @@ namespace System.Windows.Forms.DataVisualization.Charting
             Name = name;
         }
 
-        public Axis AxisX { get; }
+        public Axis AxisX { get; private set; }
 
-        public Axis AxisY { get; }
+        public Axis AxisY { get; private set; }
 
-        /// <summary>Where the area sits, in percent of the chart; Auto fills the room below the titles.</summary>
-        public ElementPosition Position { get; }
+        public ElementPosition Position { get; private set; }
 
-        /// <summary>Fills the plot rectangle; Empty and Transparent leave the chart's background.</summary>
-        public Color BackColor
-        {
-            get => backColor;
-            set { backColor = value; Changed(); }
-        }
+        public Color BackColor { get; set; }
 
-        /// <summary>The path of an image file drawn over the plot rectangle.</summary>
         public string BackImage
         {
-            get => backImage;
+            get { return backImage; }
             set
             {
-                backImage = value ?? string.Empty;
-                ReleaseImage();
+                backImage = value;
+                Dispose();  // the former file's image
                 Changed();
             }
         }
 
-        public ChartImageWrapMode BackImageWrapMode
-        {
-            get => backImageWrapMode;
-            set { backImageWrapMode = value; Changed(); }
-        }
+        public ChartImageWrapMode BackImageWrapMode { get; set; }
 
-        /// <summary>The back image, or null when there is none or its file can't be read.</summary>
         internal Image GetBackImage()
         {
-            if (!imageRead && !disposed && backImage.Length > 0)
+            if (image == null && backImage.Length > 0)
             {
-                imageRead = true;
-                try
+                // Read through memory, so the file stays free for the picture window's rotated copies.
+                using (Image read = Image.FromStream(new MemoryStream(File.ReadAllBytes(backImage))))
                 {
-                    // A copy in memory, so the file stays free (the picture window writes rotated
-                    // copies beside it) and nothing depends on the stream later.
-                    using (var stream = new MemoryStream(File.ReadAllBytes(backImage)))
-                    using (var read = Image.FromStream(stream))
-                        image = new Bitmap(read);
-                }
-                catch (Exception)
-                {
-                    image = null;
+                    image = new Bitmap(read);
                 }
             }
             return image;
         }
 
-        private void ReleaseImage()
+        public void Dispose()
         {
-            image?.Dispose();
+            if (image != null)
+                image.Dispose();
             image = null;
-            imageRead = false;
-        }
-
-        protected override void Dispose(bool disposing)
-        {
-            disposed = true;
-            ReleaseImage();
-            base.Dispose(disposing);
         }
     }
 
-    public class Axis : ChartElement
+    public class Axis
     {
+        private ChartArea area;
         private double minimum = double.NaN;
         private double maximum = double.NaN;
-        private double interval;
-        private AxisEnabled enabled = AxisEnabled.Auto;
-        private bool isReversed;
-        private int lineWidth = 1;
 
-        internal Axis()
+        internal Axis(ChartArea area)
         {
-            MajorGrid = new Grid { Parent = this };
+            this.area = area;
+            MajorGrid = new Grid();
         }
 
-        /// <summary>The lowest value on the axis; NaN (the default) takes it from the data.</summary>
+        /// <summary>NaN (the default) takes the lowest value from the data.</summary>
         public double Minimum
         {
-            get => minimum;
-            set { minimum = value; Changed(); }
+            get { return minimum; }
+            set { minimum = value; area.Changed(); }
         }
 
-        /// <summary>The highest value on the axis; NaN (the default) takes it from the data.</summary>
+        /// <summary>NaN (the default) takes the highest value from the data.</summary>
         public double Maximum
         {
-            get => maximum;
-            set { maximum = value; Changed(); }
+            get { return maximum; }
+            set { maximum = value; area.Changed(); }
         }
 
-        /// <summary>The step between labels and grid lines; 0 (the default) picks one.</summary>
-        public double Interval
-        {
-            get => interval;
-            set { interval = value; Changed(); }
-        }
+        public double Interval { get; set; }
 
-        /// <summary>False hides the line, labels and grid and gives their room to the plot.</summary>
-        public AxisEnabled Enabled
-        {
-            get => enabled;
-            set { enabled = value; Changed(); }
-        }
+        /// <summary>False on the X axis leaves out the labels under the columns.</summary>
+        public AxisEnabled Enabled { get; set; }
 
-        /// <summary>Runs the axis the other way: a reversed Y axis grows downward.</summary>
-        public bool IsReversed
-        {
-            get => isReversed;
-            set { isReversed = value; Changed(); }
-        }
+        /// <summary>A reversed Y axis grows downward.</summary>
+        public bool IsReversed { get; set; }
 
-        public int LineWidth
-        {
-            get => lineWidth;
-            set { lineWidth = value; Changed(); }
-        }
+        public int LineWidth { get; set; }
 
-        public Grid MajorGrid { get; }
+        public Grid MajorGrid { get; private set; }
     }
 
-    public class Grid : ChartElement
+    public class Grid
     {
-        private int lineWidth = 1;
-
-        internal Grid() { }
-
-        /// <summary>0 draws no grid lines.</summary>
-        public int LineWidth
-        {
-            get => lineWidth;
-            set { lineWidth = value; Changed(); }
-        }
+        public int LineWidth { get; set; }
     }
 
-    /// <summary>A rectangle in percent of the chart. Setting X, Y, Width or Height turns Auto off.</summary>
-    public class ElementPosition : ChartElement
+    /// <summary>Where the area sits, in percent of the chart; Auto fills the room below the titles.</summary>
+    public class ElementPosition
     {
-        private bool auto = true;
-        private float x, y, width, height;
-
-        public bool Auto
+        public ElementPosition()
         {
-            get => auto;
-            set { auto = value; Changed(); }
+            Auto = true;
         }
 
-        public float X
-        {
-            get => x;
-            set { x = value; auto = false; Changed(); }
-        }
+        public bool Auto { get; set; }
 
-        public float Y
-        {
-            get => y;
-            set { y = value; auto = false; Changed(); }
-        }
+        public float X { get; set; }
 
-        public float Width
-        {
-            get => width;
-            set { width = value; auto = false; Changed(); }
-        }
+        public float Y { get; set; }
 
-        public float Height
-        {
-            get => height;
-            set { height = value; auto = false; Changed(); }
-        }
+        public float Width { get; set; }
+
+        public float Height { get; set; }
     }
 }

@@ -6,18 +6,26 @@ using System.Globalization;
 
 namespace System.Windows.Forms.DataVisualization.Charting
 {
+    public enum SeriesChartType
+    {
+        Line = 3,
+        Spline = 4,
+        Column = 10,
+    }
+
+    public enum ChartDashStyle
+    {
+        NotSet = 0,
+        Dash = 1,
+    }
+
     public class Series : ChartNamedElement
     {
-        private SeriesChartType chartType = SeriesChartType.Column;
-        private Color color = Color.Empty;
-        private int borderWidth = 1;
-        private ChartDashStyle borderDashStyle = ChartDashStyle.Solid;
-        private bool isVisibleInLegend = true;
-        private bool isValueShownAsLabel;
-
         public Series()
         {
             Points = new DataPointCollection(this);
+            ChartType = SeriesChartType.Column;
+            BorderWidth = 1;
         }
 
         public Series(string name) : this()
@@ -25,122 +33,60 @@ namespace System.Windows.Forms.DataVisualization.Charting
             Name = name;
         }
 
-        public DataPointCollection Points { get; }
+        public DataPointCollection Points { get; private set; }
 
-        public SeriesChartType ChartType
-        {
-            get => chartType;
-            set { chartType = value; Changed(); }
-        }
+        public SeriesChartType ChartType { get; set; }
 
-        /// <summary>The line or bar colour; Empty takes the next palette colour.</summary>
-        public Color Color
-        {
-            get => color;
-            set { color = value; Changed(); }
-        }
+        public Color Color { get; set; }
 
-        /// <summary>The line width in pixels for line and spline series.</summary>
-        public int BorderWidth
-        {
-            get => borderWidth;
-            set { borderWidth = value; Changed(); }
-        }
+        public int BorderWidth { get; set; }
 
-        public ChartDashStyle BorderDashStyle
-        {
-            get => borderDashStyle;
-            set { borderDashStyle = value; Changed(); }
-        }
+        public ChartDashStyle BorderDashStyle { get; set; }
 
-        /// <summary>Kept only: this chart draws no legend.</summary>
-        public bool IsVisibleInLegend
-        {
-            get => isVisibleInLegend;
-            set { isVisibleInLegend = value; Changed(); }
-        }
+        public bool IsVisibleInLegend { get; set; }
 
-        /// <summary>Writes each point's Y value beside it (above a column).</summary>
-        public bool IsValueShownAsLabel
-        {
-            get => isValueShownAsLabel;
-            set { isValueShownAsLabel = value; Changed(); }
-        }
+        public bool IsValueShownAsLabel { get; set; }
     }
 
     public class DataPoint
     {
-        public DataPoint() : this(0, 0) { }
-
-        public DataPoint(double xValue, double yValue)
-        {
-            XValue = xValue;
-            YValues = new[] { yValue };
-        }
-
         public double XValue { get; set; }
 
         public double[] YValues { get; set; }
 
         /// <summary>The text under the point on the X axis (the X value when it was given as text).</summary>
-        public string AxisLabel { get; set; } = string.Empty;
+        public string AxisLabel { get; set; }
 
-        public override string ToString() =>
-            string.Format(CultureInfo.InvariantCulture, "{{X={0}, Y={1}}}", XValue,
-                YValues != null && YValues.Length > 0 ? YValues[0] : 0);
+        public override string ToString()
+        {
+            return string.Format(CultureInfo.InvariantCulture, "{{X={0}, Y={1}}}", XValue, YValues[0]);
+        }
     }
 
+    /// <summary>A series' points; a change repaints the chart that holds the series.</summary>
     public class DataPointCollection : Collection<DataPoint>
     {
-        private readonly Series series;
+        private Series series;
 
         internal DataPointCollection(Series series)
         {
             this.series = series;
         }
 
-        public int AddXY(double xValue, double yValue)
-        {
-            Add(new DataPoint(xValue, yValue));
-            return Count - 1;
-        }
-
-        /// <summary>
-        /// An X value that is not a number (a question's name, say) places the point at the next
-        /// index (1, 2, …) and becomes its axis label.
-        /// </summary>
+        /// <summary>An X value given as text places the point at the next index (1, 2, …) and labels it.</summary>
         public int AddXY(object xValue, params object[] yValue)
         {
-            var point = new DataPoint();
-            if (xValue is string || xValue == null)
-            {
-                point.XValue = Count + 1;
-                point.AxisLabel = (string)xValue ?? string.Empty;
-            }
-            else
-                point.XValue = Convert.ToDouble(xValue, CultureInfo.InvariantCulture);
-            point.YValues = yValue == null || yValue.Length == 0
-                ? new[] { 0.0 }
-                : Array.ConvertAll(yValue, v => Convert.ToDouble(v, CultureInfo.InvariantCulture));
+            DataPoint point = new DataPoint();
+            point.AxisLabel = xValue as string;
+            point.XValue = point.AxisLabel != null ? Count + 1 : Convert.ToDouble(xValue, CultureInfo.InvariantCulture);
+            point.YValues = new double[] { Convert.ToDouble(yValue[0], CultureInfo.InvariantCulture) };
             Add(point);
             return Count - 1;
         }
 
         protected override void InsertItem(int index, DataPoint item)
         {
-            base.InsertItem(index, item ?? throw new ArgumentNullException(nameof(item)));
-            series.Changed();
-        }
-
-        protected override void SetItem(int index, DataPoint item)
-        {
-            base.SetItem(index, item ?? throw new ArgumentNullException(nameof(item)));
-            series.Changed();
-        }
-
-        protected override void RemoveItem(int index)
-        {
-            base.RemoveItem(index);
+            base.InsertItem(index, item);
             series.Changed();
         }
 

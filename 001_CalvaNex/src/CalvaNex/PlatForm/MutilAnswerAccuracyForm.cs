@@ -19,11 +19,8 @@ namespace CalvaNex.PlatForm
             StartPosition = FormStartPosition.CenterScreen;
             chart.Dock = DockStyle.Fill;
             var area = new ChartArea("Default");
-            if (area.AxisX != null)//Mono 的 Chart 只是空壳：没有坐标轴，也不绘图
-            {
-                area.AxisX.Interval = 1;
-                area.AxisY.Minimum = 0;
-            }
+            area.AxisX.Interval = 1;
+            area.AxisY.Minimum = 0;
             chart.ChartAreas.Add(area);
             chart.Titles.Add(new Title("各题正确率"));
             Controls.Add(chart);

@@ -1,9 +1,9 @@
 // Stand-in for Microsoft.Office.Interop.PowerPoint, beside the interfaces given in
 // 001_CalvaNex/src/Microsoft: the Application coclass and the members the program calls, on managed
-// classes. There is no PowerPoint here. Presentations.Open reads the slide count and slide size from
-// the .pptx package (a file that is no zip counts one slide); Slide.Export and Presentation.SaveAs
-// as JPG write blank white JPEGs of the asked size. No slide show runs, so SlideShowWindows is empty
-// and ActiveWindow throws, as PowerPoint does without a window.
+// classes. There is no PowerPoint here. Presentations.Open reads the slide count from the .pptx
+// package (a file that is no zip counts one slide); Slide.Export writes a blank white JPEG of the
+// asked size. SaveAs serves only PPTHelper.PPTtoImage, which nothing calls: it throws. No slide show
+// runs, so SlideShowWindows is empty and ActiveWindow throws, as PowerPoint does without a window.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -142,8 +142,6 @@ namespace Microsoft.Office.Interop.PowerPoint
         {
             this.owner = owner;
             int count = 1;
-            // 4:3 at 96 dpi, PowerPoint's size for a slide of 10 × 7.5 inches.
-            Size size = new Size(960, 720);
             try
             {
                 using (ZipArchive package = new ZipArchive(File.OpenRead(fileName)))
@@ -156,30 +154,15 @@ namespace Microsoft.Office.Interop.PowerPoint
                             count++;
                         }
                     }
-                    ZipArchiveEntry main = package.GetEntry("ppt/presentation.xml");
-                    if (main != null)
-                    {
-                        using (StreamReader reader = new StreamReader(main.Open()))
-                        {
-                            Match slideSize = Regex.Match(reader.ReadToEnd(), @"<p:sldSz\b[^>]*>");
-                            Match cx = Regex.Match(slideSize.Value, @"\bcx=""(\d+)""");
-                            Match cy = Regex.Match(slideSize.Value, @"\bcy=""(\d+)""");
-                            if (cx.Success && cy.Success)
-                            {
-                                // 914400 EMU to the inch, 96 pixels to the inch.
-                                size = new Size((int)(long.Parse(cx.Groups[1].Value) / 9525), (int)(long.Parse(cy.Groups[1].Value) / 9525));
-                            }
-                        }
-                    }
                 }
             }
             catch (InvalidDataException)
             {
-                // Not a zip (say a binary .ppt): read as one slide of the default size.
+                // Not a zip (say a binary .ppt): read as one slide.
             }
             for (int index = 1; index <= count; index++)
             {
-                slides.Items.Add(new SlideClass(index, size));
+                slides.Items.Add(new SlideClass(index));
             }
         }
 
@@ -188,14 +171,9 @@ namespace Microsoft.Office.Interop.PowerPoint
             get { return slides; }
         }
 
-        // PowerPoint saves a presentation as JPG into a folder of that name, one image a slide.
         public void SaveAs(string FileName, PpSaveAsFileType FileFormat, MsoTriState EmbedTrueTypeFonts)
         {
-            Directory.CreateDirectory(FileName);
-            foreach (Slide slide in slides.Items)
-            {
-                slide.Export(Path.Combine(FileName, "Slide" + slide.SlideIndex + ".jpg"), "jpg");
-            }
+            throw new COMException("PowerPoint can't save as JPG here.");
         }
 
         public void Close()
@@ -234,12 +212,9 @@ namespace Microsoft.Office.Interop.PowerPoint
 
     internal class SlideClass : Slide
     {
-        private readonly Size size;
-
-        public SlideClass(int index, Size size)
+        public SlideClass(int index)
         {
             SlideIndex = index;
-            this.size = size;
         }
 
         public int SlideIndex { get; private set; }
@@ -249,10 +224,10 @@ namespace Microsoft.Office.Interop.PowerPoint
         {
         }
 
-        // A blank white JPEG, ScaleWidth × ScaleHeight (the slide's size where they are 0).
+        // A blank white JPEG of ScaleWidth × ScaleHeight.
         public void Export(string FileName, string FilterName, int ScaleWidth = 0, int ScaleHeight = 0)
         {
-            using (Bitmap image = new Bitmap(ScaleWidth > 0 ? ScaleWidth : size.Width, ScaleHeight > 0 ? ScaleHeight : size.Height))
+            using (Bitmap image = new Bitmap(ScaleWidth, ScaleHeight))
             {
                 using (Graphics graphics = Graphics.FromImage(image))
                 {

@@ -1,14 +1,12 @@
 // Stand-in for Microsoft.Office.Interop.Word: the Application coclass and the members the program
-// calls, on managed classes. There is no Word here: LibreOffice does its work. The first call that
-// needs pages (ComputeStatistics, ExportAsFixedFormat) converts the document once with
-// `soffice --headless --convert-to pdf` into a temp folder; pdfinfo gives the page count and
-// ExportAsFixedFormat copies that PDF to the asked path. Ranges count in pages: a document of
-// N pages spans 0..N, GoTo / GoToNext move by page and Range.Delete removes pages from the count.
-// CopyAsPicture copies nothing, as there is no picture clipboard here.
+// calls, on managed classes. There is no Word here: LibreOffice does its work. ComputeStatistics and
+// ExportAsFixedFormat convert the document once with `soffice --headless --convert-to pdf` into a
+// temp folder; pdfinfo gives the page count and ExportAsFixedFormat copies that PDF to the asked
+// path. Content, Range and ActiveWindow serve only CourseWareToImageHelper.ConvertWordtoImage, which
+// nothing calls: they throw.
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using System.Runtime.InteropServices;
 
 namespace Microsoft.Office.Interop.Word
@@ -191,47 +189,28 @@ namespace Microsoft.Office.Interop.Word
     {
         private readonly DocumentsClass owner;
         private readonly string fileName;
-        private readonly WindowClass window;
         private string pdfFolder;
         private string pdfFile;
-        private int pages = -1;
 
         public DocumentClass(DocumentsClass owner, string fileName)
         {
             this.owner = owner;
             this.fileName = fileName;
-            window = new WindowClass(this);
-        }
-
-        // Pages left in the document (Range.Delete takes pages off).
-        public int Pages
-        {
-            get
-            {
-                if (pages < 0)
-                {
-                    pages = Tool.PdfPageCount(Pdf());
-                }
-                return pages;
-            }
-            set { pages = value; }
         }
 
         public Range Content
         {
-            get { return new RangeClass(this, 0, Pages); }
+            get { throw new COMException("Word has no document content here."); }
         }
 
         public Window ActiveWindow
         {
-            get { return window; }
+            get { throw new COMException("Word has no document window here."); }
         }
 
         public Range Range(ref object Start, ref object End)
         {
-            int start = Start == null || Start is Missing ? 0 : Convert.ToInt32(Start);
-            int end = End == null || End is Missing ? Pages : Convert.ToInt32(End);
-            return new RangeClass(this, start, end);
+            throw new COMException("Word has no document content here.");
         }
 
         public void Close(ref object SaveChanges, ref object OriginalFormat, ref object RouteDocument)
@@ -247,7 +226,7 @@ namespace Microsoft.Office.Interop.Word
 
         public int ComputeStatistics(WdStatistic Statistic, ref object IncludeFootnotesAndEndnotes)
         {
-            return Pages;
+            return Tool.PdfPageCount(Pdf());
         }
 
         public void ExportAsFixedFormat(string OutputFileName, WdExportFormat ExportFormat, bool OpenAfterExport = false)
@@ -274,83 +253,6 @@ namespace Microsoft.Office.Interop.Word
                 pdfFile = made[0];
             }
             return pdfFile;
-        }
-    }
-
-    // A document's one window, which is also its selection, the selection's paragraphs and its
-    // first paragraph: all that is asked of them is the page the selection is on.
-    internal class WindowClass : Window, Selection, Paragraphs, Paragraph
-    {
-        private readonly DocumentClass document;
-        private int page;
-
-        public WindowClass(DocumentClass document)
-        {
-            this.document = document;
-        }
-
-        public Selection Selection
-        {
-            get { return this; }
-        }
-
-        public Paragraphs Paragraphs
-        {
-            get { return this; }
-        }
-
-        // The selection's first paragraph, taken as the start of its page.
-        public Paragraph this[int Index]
-        {
-            get { return this; }
-        }
-
-        public Range Range
-        {
-            get { return new RangeClass(document, page, page); }
-        }
-
-        // Page Count (1 where it is missing) counted from the first page.
-        public Range GoTo(ref object What, ref object Which, ref object Count, ref object Name)
-        {
-            int number = Count == null || Count is Missing ? 1 : Convert.ToInt32(Count);
-            page = Math.Max(0, Math.Min(number - 1, document.Pages - 1));
-            return Range;
-        }
-    }
-
-    internal class RangeClass : Range
-    {
-        private readonly DocumentClass document;
-
-        public RangeClass(DocumentClass document, int start, int end)
-        {
-            this.document = document;
-            Start = start;
-            End = end;
-        }
-
-        public int Start { get; set; }
-
-        public int End { get; private set; }
-
-        public void CopyAsPicture()
-        {
-        }
-
-        // The start of the next page; where there is none, the start of this one.
-        public Range GoToNext(WdGoToItem What)
-        {
-            int next = Start + 1 < document.Pages ? Start + 1 : Start;
-            return new RangeClass(document, next, next);
-        }
-
-        public int Delete(ref object Unit, ref object Count)
-        {
-            int count = Math.Max(0, Math.Min(End, document.Pages) - Start);
-            document.Pages -= count;
-            End = Start;
-            return count;
         }
     }
 }

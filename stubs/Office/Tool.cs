@@ -1,18 +1,17 @@
-// Part of the Office stand-in: runs the command-line tools that take Office's place here
-// (LibreOffice's soffice, poppler's pdfinfo) and returns what they print.
+// Part of the Office stand-in, and compiled into the PDFRender4NET stand-in too: runs the
+// command-line tools that take their place here (LibreOffice's soffice, poppler's pdfinfo and
+// pdftoppm) and returns what they print.
 using System;
 using System.Diagnostics;
-using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 
 namespace Microsoft.Office
 {
     internal static class Tool
     {
-        // Runs fileName with arguments, waits at most timeout ms and returns its standard output.
-        // A tool that can't start, runs too long or exits with an error gives a COMException, as a
-        // failing Office call would.
-        public static string Run(string fileName, string arguments, int timeout)
+        // Runs fileName with arguments and returns its standard output; an error exit throws with
+        // what the tool wrote to its standard error.
+        public static string Run(string fileName, string arguments)
         {
             ProcessStartInfo info = new ProcessStartInfo(fileName, arguments);
             info.UseShellExecute = false;
@@ -22,18 +21,13 @@ namespace Microsoft.Office
             using (Process process = Process.Start(info))
             {
                 Task<string> error = process.StandardError.ReadToEndAsync();
-                Task<string> output = process.StandardOutput.ReadToEndAsync();
-                if (!process.WaitForExit(timeout))
-                {
-                    process.Kill();
-                    throw new COMException(fileName + " did not finish in " + timeout / 1000 + " s.");
-                }
+                string output = process.StandardOutput.ReadToEnd();
                 process.WaitForExit();
                 if (process.ExitCode != 0)
                 {
-                    throw new COMException(fileName + " failed (" + process.ExitCode + "): " + error.Result.Trim());
+                    throw new InvalidOperationException(fileName + " failed (" + process.ExitCode + "): " + error.Result.Trim());
                 }
-                return output.Result;
+                return output;
             }
         }
 
@@ -45,14 +39,14 @@ namespace Microsoft.Office
         // The page count that pdfinfo prints for a PDF file.
         public static int PdfPageCount(string pdfFile)
         {
-            foreach (string line in Run("pdfinfo", Quote(pdfFile), 30000).Split('\n'))
+            foreach (string line in Run("pdfinfo", Quote(pdfFile)).Split('\n'))
             {
                 if (line.StartsWith("Pages:", StringComparison.Ordinal))
                 {
                     return int.Parse(line.Substring(6).Trim());
                 }
             }
-            throw new COMException("pdfinfo gave no page count for " + pdfFile + ".");
+            throw new InvalidOperationException("pdfinfo gave no page count for " + pdfFile + ".");
         }
     }
 }

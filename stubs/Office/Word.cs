@@ -244,7 +244,7 @@ namespace Microsoft.Office.Interop.Word
                 // A profile of its own, so a LibreOffice the user has open doesn't take the job.
                 string profile = new Uri(Path.Combine(Path.GetTempPath(), "CalvaNex.soffice")).AbsoluteUri;
                 Tool.Run("soffice", "-env:UserInstallation=" + profile + " --headless --convert-to pdf --outdir "
-                    + Tool.Quote(pdfFolder) + " " + Tool.Quote(fileName), 180000);
+                    + Tool.Quote(pdfFolder) + " " + Tool.Quote(fileName));
                 string[] made = Directory.GetFiles(pdfFolder, "*.pdf");
                 if (made.Length == 0)
                 {

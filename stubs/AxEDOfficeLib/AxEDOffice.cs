@@ -13,8 +13,6 @@ namespace AxEDOfficeLib
     {
         private string file;
         private string progID = string.Empty;
-        private int viewType;
-        private bool rightClickMenuDisabled;
 
         public event EventHandler DocumentOpened;
 
@@ -62,12 +60,10 @@ namespace AxEDOfficeLib
 
         public void SwitchViewType(int type)
         {
-            viewType = type;
         }
 
         public void DisableViewRightClickMenu(bool disable)
         {
-            rightClickMenuDisabled = disable;
         }
 
         public void ExitOfficeApp()

@@ -17,16 +17,15 @@ namespace Easy.MessageHub
             get { return instance; }
         }
 
-        public Guid Subscribe<T>(Action<T> action)
+        public void Subscribe<T>(Action<T> action)
         {
             if (action == null)
                 throw new ArgumentNullException("action");
-            var subscription = new Subscription(Guid.NewGuid(), typeof(T), message => action((T)message));
+            var subscription = new Subscription(typeof(T), message => action((T)message));
             lock (subscriptionsLock)
             {
                 subscriptions.Add(subscription);
             }
-            return subscription.Token;
         }
 
         public void Publish<T>(T message)
@@ -54,14 +53,12 @@ namespace Easy.MessageHub
 
         private class Subscription
         {
-            public Subscription(Guid token, Type messageType, Action<object> handler)
+            public Subscription(Type messageType, Action<object> handler)
             {
-                Token = token;
                 MessageType = messageType;
                 Handler = handler;
             }
 
-            public Guid Token { get; private set; }
             public Type MessageType { get; private set; }
             public Action<object> Handler { get; private set; }
         }

@@ -17,12 +17,9 @@ namespace K12AnswerAdapter
     {
         private static readonly BaseManager _instance = new BaseManager();
         private readonly object _sync = new object();
-        private readonly Dictionary<int, int[]> _repeatInfo = new Dictionary<int, int[]>();
         private readonly CommandManager _commandManager;
         private DeviceChangedHandler _deviceChanged;
         private ReceiveDataHandler _receiveData;
-        private BackDataHandler _backData;
-        private bool _newDevice;
 
         private BaseManager()
         {
@@ -60,26 +57,15 @@ namespace K12AnswerAdapter
 
         public void SetBackDataHandler(BackDataHandler handler, bool add)
         {
-            lock (_sync)
-            {
-                _backData -= handler;
-                if (add)
-                    _backData += handler;
-            }
         }
 
-        /// <summary>Kept only: the stand-in sends each frame once and never repeats it.</summary>
+        /// <summary>The stand-in sends each frame once and never repeats it.</summary>
         public void SetRepeateCmdInfo(int cmd, int times, int ms)
         {
-            lock (_sync)
-            {
-                _repeatInfo[cmd] = new[] { times, ms };
-            }
         }
 
         public void SetNewDefice(bool isNew)
         {
-            _newDevice = isNew;
         }
 
         /// <summary>Opens the simulated base; the first time, raises the device-changed handlers with INDEV.</summary>

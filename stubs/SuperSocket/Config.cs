@@ -29,15 +29,6 @@ namespace SuperSocket.SocketBase.Config
 
     public class ServerConfig : IServerConfig
     {
-        public ServerConfig()
-        {
-            Ip = "Any";
-            ReceiveBufferSize = 4096;
-            MaxRequestLength = 1024;
-            SendTimeOut = 5000;
-            MaxConnectionNumber = 100;
-        }
-
         public string Ip { get; set; }
         public int Port { get; set; }
         public int ReceiveBufferSize { get; set; }

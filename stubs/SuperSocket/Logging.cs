@@ -9,7 +9,6 @@ namespace SuperSocket.SocketBase.Logging
 {
     public interface ILog
     {
-        bool IsDebugEnabled { get; }
         bool IsInfoEnabled { get; }
         bool IsErrorEnabled { get; }
         void Debug(object message);
@@ -59,7 +58,6 @@ namespace SuperSocket.SocketBase.Logging
                 this.log = log;
             }
 
-            public bool IsDebugEnabled { get { return log.IsDebugEnabled; } }
             public bool IsInfoEnabled { get { return log.IsInfoEnabled; } }
             public bool IsErrorEnabled { get { return log.IsErrorEnabled; } }
 

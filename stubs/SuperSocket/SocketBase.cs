@@ -116,7 +116,7 @@ namespace SuperSocket.SocketBase
                 try
                 {
                     Config = config;
-                    TextEncoding = GetEncoding(config.TextEncoding);
+                    TextEncoding = Encoding.GetEncoding(config.TextEncoding);
                     LoadCommands();
                     state = ServerState.NotStarted;
                     return true;
@@ -311,14 +311,6 @@ namespace SuperSocket.SocketBase
                         assemblies.Add(LoadAssembly(assemblyConfig.Assembly.Trim()));
                 }
             }
-            if (assemblies.Count == 0)
-            {
-                var entry = Assembly.GetEntryAssembly();
-                if (entry != null)
-                    assemblies.Add(entry);
-                if (!assemblies.Contains(GetType().Assembly))
-                    assemblies.Add(GetType().Assembly);
-            }
 
             commands.Clear();
             commandFilters.Clear();
@@ -367,25 +359,9 @@ namespace SuperSocket.SocketBase
 
         private static IPAddress ParseAddress(string ip)
         {
-            if (string.IsNullOrWhiteSpace(ip) || ip.Equals("Any", StringComparison.OrdinalIgnoreCase))
+            if (ip.Equals("Any", StringComparison.OrdinalIgnoreCase))
                 return IPAddress.Any;
-            if (ip.Equals("IPv6Any", StringComparison.OrdinalIgnoreCase))
-                return IPAddress.IPv6Any;
             return IPAddress.Parse(ip);
-        }
-
-        private static Encoding GetEncoding(string name)
-        {
-            if (string.IsNullOrWhiteSpace(name))
-                return new UTF8Encoding(false);
-            try
-            {
-                return Encoding.GetEncoding(name);
-            }
-            catch (ArgumentException)
-            {
-                return new UTF8Encoding(false);
-            }
         }
     }
 

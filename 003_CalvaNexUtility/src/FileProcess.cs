@@ -26,10 +26,7 @@ namespace CalvaNex.Utility
             }
             Directory.CreateDirectory(Path.GetDirectoryName(filePath));
 
-            var blocks = data.Where(p => p != null && p.Body != null && p.CRC32 == crc32)
-                .GroupBy(p => p.CurrentBlock)
-                .Select(g => g.First())
-                .OrderBy(p => p.CurrentBlock);
+            var blocks = data.Where(p => p.CRC32 == crc32).OrderBy(p => p.CurrentBlock);
             using (var stream = new FileStream(filePath, FileMode.Create, FileAccess.Write))
             {
                 foreach (FileDataInfo block in blocks)

@@ -19,22 +19,16 @@ namespace CalvaNex.Utility
             var drivers = new List<DiskFileInfo>();
             foreach (DriveInfo drive in DriveInfo.GetDrives())
             {
-                try
+                if (drive.DriveType == DriveType.Removable && drive.IsReady)
                 {
-                    if (drive.DriveType == DriveType.Removable && drive.IsReady)
-                    {
-                        drivers.Add(new DiskFileInfo { FileName = drive.Name, FilePath = drive.RootDirectory.FullName, IsFolder = true });
-                    }
-                }
-                catch (Exception)
-                {
+                    drivers.Add(new DiskFileInfo { FileName = drive.Name, FilePath = drive.RootDirectory.FullName, IsFolder = true });
                 }
             }
             return drivers;
         }
 
         /// <summary>
-        /// 文件夹下的子文件夹（在前）与文件，不含隐藏和系统项；文件夹不存在或不可读时为空
+        /// 文件夹下的子文件夹（在前）与文件；文件夹不存在时为空
         /// </summary>
         public static List<DiskFileInfo> GetDiskFiles(string path)
         {
@@ -43,20 +37,14 @@ namespace CalvaNex.Utility
             {
                 return files;
             }
-            try
+            var folder = new DirectoryInfo(path);
+            foreach (DirectoryInfo dir in folder.GetDirectories().OrderBy(p => p.Name, StringComparer.OrdinalIgnoreCase))
             {
-                var folder = new DirectoryInfo(path);
-                foreach (DirectoryInfo dir in folder.GetDirectories().Where(IsVisible).OrderBy(p => p.Name, StringComparer.OrdinalIgnoreCase))
-                {
-                    files.Add(new DiskFileInfo { FileName = dir.Name, FilePath = dir.FullName, IsFolder = true });
-                }
-                foreach (FileInfo file in folder.GetFiles().Where(IsVisible).OrderBy(p => p.Name, StringComparer.OrdinalIgnoreCase))
-                {
-                    files.Add(new DiskFileInfo { FileName = file.Name, FilePath = file.FullName, IsFolder = false, FileSize = file.Length });
-                }
+                files.Add(new DiskFileInfo { FileName = dir.Name, FilePath = dir.FullName, IsFolder = true });
             }
-            catch (Exception)
+            foreach (FileInfo file in folder.GetFiles().OrderBy(p => p.Name, StringComparer.OrdinalIgnoreCase))
             {
+                files.Add(new DiskFileInfo { FileName = file.Name, FilePath = file.FullName, IsFolder = false, FileSize = file.Length });
             }
             return files;
         }
@@ -70,22 +58,10 @@ namespace CalvaNex.Utility
             {
                 return true;
             }
-            try
-            {
-                string fullPath = Path.GetFullPath(path);
-                string root = Path.GetPathRoot(fullPath);
-                char[] separators = { Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar };
-                return string.Equals(fullPath.TrimEnd(separators), root.TrimEnd(separators), StringComparison.OrdinalIgnoreCase);
-            }
-            catch (Exception)
-            {
-                return true;
-            }
-        }
-
-        private static bool IsVisible(FileSystemInfo info)
-        {
-            return (info.Attributes & (FileAttributes.Hidden | FileAttributes.System)) == 0;
+            string fullPath = Path.GetFullPath(path);
+            string root = Path.GetPathRoot(fullPath);
+            char[] separators = { Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar };
+            return string.Equals(fullPath.TrimEnd(separators), root.TrimEnd(separators), StringComparison.OrdinalIgnoreCase);
         }
     }
 }

@@ -37,10 +37,6 @@ namespace CalvaNex.PlatForm
                 BeginInvoke(new Action<string>(ShowMessage), msg);
                 return;
             }
-            if (txtMessage.TextLength > 500000)
-            {
-                txtMessage.Clear();
-            }
             txtMessage.AppendText(DateTime.Now.ToString("HH:mm:ss.fff") + "  " + msg + Environment.NewLine);
         }
     }

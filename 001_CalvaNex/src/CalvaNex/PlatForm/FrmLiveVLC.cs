@@ -36,23 +36,16 @@ namespace CalvaNex.PlatForm
 
         public void Stop()
         {
-            Release();
             this.Close();
         }
 
-        protected override void OnFormClosed(FormClosedEventArgs e)
-        {
-            Release();
-            base.OnFormClosed(e);
-        }
-
         // 先停播再释放，窗口销毁前做完
-        private void Release()
+        protected override void OnFormClosed(FormClosedEventArgs e)
         {
             VLCMediaPlayerClass.MediaPlayer_Stop(this.libvlc_media_player);
             VLCMediaPlayerClass.Release_MediaPlayer(this.libvlc_media_player);
             VLCMediaPlayerClass.Release_Media_Instance(this.libvlc_instance);
-            this.libvlc_media_player = this.libvlc_instance = IntPtr.Zero;
+            base.OnFormClosed(e);
         }
     }
 }

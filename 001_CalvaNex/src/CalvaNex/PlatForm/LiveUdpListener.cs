@@ -68,13 +68,8 @@ namespace CalvaNex.PlatForm
                 catch (SocketException ex) when (ex.SocketErrorCode == SocketError.ConnectionReset) { continue; }
                 catch (Exception) { return; } // Stop 关闭了套接字
                 DateTime time = DateTime.Now;
-                // 处理者的异常只丢弃这一帧，不让后台线程把程序带走
-                try
-                {
-                    if (context != null) { context.Send(_ => Raise(frame, time), null); }
-                    else { Raise(frame, time); }
-                }
-                catch (Exception) { }
+                if (context != null) { context.Send(_ => Raise(frame, time), null); }
+                else { Raise(frame, time); }
             }
         }
 

@@ -7,7 +7,7 @@ namespace CalvaNex.PlatForm
 {
     /// <summary>
     /// libvlc 3 调用封装（Windows 下为 libvlc.dll，Linux 下经 .config 的 dllmap 映射到 libvlc.so.5）。
-    /// 时间单位为秒：时长为 double 秒，定位为整数秒。空指针一律不调用 libvlc。
+    /// 时间单位为秒：时长为 double 秒，定位为整数秒。
     /// </summary>
     public static class VLCMediaPlayerClass
     {
@@ -20,7 +20,7 @@ namespace CalvaNex.PlatForm
         private static bool IsX11 { get { return Environment.OSVersion.Platform == PlatformID.Unix; } }
 
         // libvlc 的字符串参数为 UTF-8
-        private static byte[] Utf8(string s) { return Encoding.UTF8.GetBytes((s ?? string.Empty) + "\0"); }
+        private static byte[] Utf8(string s) { return Encoding.UTF8.GetBytes(s + "\0"); }
 
         public static IntPtr Create_Media_Instance()
         {
@@ -30,9 +30,7 @@ namespace CalvaNex.PlatForm
 
         public static IntPtr Create_MediaPlayer(IntPtr instance, IntPtr hwnd)
         {
-            if (instance == IntPtr.Zero) { return IntPtr.Zero; }
             IntPtr player = libvlc_media_player_new(instance);
-            if (player == IntPtr.Zero || hwnd == IntPtr.Zero) { return player; }
             // X11 下 Control.Handle 即 X 窗口 id
             if (IsX11) { libvlc_media_player_set_xwindow(player, (uint)hwnd.ToInt64()); }
             else { libvlc_media_player_set_hwnd(player, hwnd); }
@@ -41,56 +39,52 @@ namespace CalvaNex.PlatForm
 
         public static bool MediaPlayer_IsPlaying(IntPtr player)
         {
-            return player != IntPtr.Zero && libvlc_media_player_is_playing(player) != 0;
+            return libvlc_media_player_is_playing(player) != 0;
         }
 
         public static bool Local_Media_Play(IntPtr instance, IntPtr player, string path)
         {
-            if (instance == IntPtr.Zero || player == IntPtr.Zero) { return false; }
             return Play(player, libvlc_media_new_path(instance, Utf8(path)), true);
         }
 
         public static bool NetWork_Media_Play(IntPtr instance, IntPtr player, string url)
         {
-            if (instance == IntPtr.Zero || player == IntPtr.Zero) { return false; }
             return Play(player, libvlc_media_new_location(instance, Utf8(url)), false);
         }
 
         // 本地文件在播放前解析出时长；网络媒体不在此解析（会阻塞或抢占端口），时长留待 Duration()
         private static bool Play(IntPtr player, IntPtr media, bool parse)
         {
-            if (media == IntPtr.Zero) { return false; }
             if (parse) { libvlc_media_parse(media); }
             long ms = parse ? libvlc_media_get_duration(media) : 0;
             libvlc_media_player_set_media(player, media);
             libvlc_media_release(media);
             if (libvlc_media_player_play(player) != 0) { return false; }
-            duration = ms > 0 ? ms / 1000.0 : 0;
+            duration = ms / 1000.0;
             durationPlayer = player;
             return true;
         }
 
         public static bool MediaPlayer_Stop(IntPtr player)
         {
-            if (player == IntPtr.Zero) { return false; }
             libvlc_media_player_stop(player);
             return true;
         }
 
         public static void MediaPlayer_Pause(IntPtr player)
         {
-            if (player != IntPtr.Zero) { libvlc_media_player_set_pause(player, 1); }
+            libvlc_media_player_set_pause(player, 1);
         }
 
         // 暂停中则继续，播放已结束则从头再播
         public static void MediaPlayer_Restore(IntPtr player)
         {
-            if (player != IntPtr.Zero) { libvlc_media_player_play(player); }
+            libvlc_media_player_play(player);
         }
 
         public static double GetMediaDuration(IntPtr instance, IntPtr player)
         {
-            return player == IntPtr.Zero ? 0 : Math.Max(0, libvlc_media_player_get_length(player)) / 1000.0;
+            return libvlc_media_player_get_length(player) / 1000.0;
         }
 
         /// <summary>
@@ -101,43 +95,40 @@ namespace CalvaNex.PlatForm
             for (int i = 0; i < 30 && duration <= 0 && durationPlayer != IntPtr.Zero && libvlc_media_player_get_state(durationPlayer) < 5; i++)
             {
                 Thread.Sleep(100);
-                duration = Math.Max(0, libvlc_media_player_get_length(durationPlayer)) / 1000.0;
+                duration = libvlc_media_player_get_length(durationPlayer) / 1000.0;
             }
             return duration;
         }
 
         public static void MediaPlayer_Locate(IntPtr player, long seconds)
         {
-            if (player != IntPtr.Zero) { libvlc_media_player_set_time(player, Math.Max(0, seconds) * 1000); }
+            libvlc_media_player_set_time(player, seconds * 1000);
         }
 
         public static void MediaPlayer_Volume(IntPtr player, int volume)
         {
-            if (player != IntPtr.Zero) { libvlc_audio_set_volume(player, Math.Max(0, Math.Min(100, volume))); }
+            libvlc_audio_set_volume(player, volume);
         }
 
         public static void MediaPlayer_Rewind(IntPtr player)
         {
-            if (player != IntPtr.Zero) { libvlc_media_player_set_time(player, Math.Max(0, libvlc_media_player_get_time(player) - SeekStepMs)); }
+            libvlc_media_player_set_time(player, libvlc_media_player_get_time(player) - SeekStepMs);
         }
 
         public static void MediaPlayer_FastForward(IntPtr player)
         {
-            if (player == IntPtr.Zero) { return; }
-            long length = libvlc_media_player_get_length(player), time = libvlc_media_player_get_time(player) + SeekStepMs;
-            libvlc_media_player_set_time(player, length > 0 ? Math.Min(time, length) : time);
+            libvlc_media_player_set_time(player, libvlc_media_player_get_time(player) + SeekStepMs);
         }
 
         public static void Release_MediaPlayer(IntPtr player)
         {
-            if (player == IntPtr.Zero) { return; }
             if (player == durationPlayer) { durationPlayer = IntPtr.Zero; }
             libvlc_media_player_release(player);
         }
 
         public static void Release_Media_Instance(IntPtr instance)
         {
-            if (instance != IntPtr.Zero) { libvlc_release(instance); }
+            libvlc_release(instance);
         }
 
         #region libvlc 3

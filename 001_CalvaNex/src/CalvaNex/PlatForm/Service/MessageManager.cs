@@ -10,14 +10,10 @@ namespace CalvaNex.PlatForm.Service
     public static class MessageManager
     {
         /// <summary>
-        /// 依次发送各包；会话为空或已断开、无数据、发送出错时返回 false
+        /// 依次发送各包；发送出错时返回 false
         /// </summary>
         public static bool SendMessage(K12SocketSession session, List<byte[]> dataList)
         {
-            if (session == null || !session.Connected || dataList == null || dataList.Count == 0)
-            {
-                return false;
-            }
             try
             {
                 K12SendBackBytes.SendBytes(session, dataList);

@@ -21,7 +21,7 @@ namespace CalvaNex.Utility
 
         public static void ConvertWordtoImage(string fileName)
         {
-            string sourcePath = Path.Combine(Environment.CurrentDirectory, "DownloadReceiveFile", fileName);
+            string sourcePath = Environment.CurrentDirectory + "\\DownloadReceiveFile\\" + fileName;
             string targetPath = AppDomain.CurrentDomain.BaseDirectory + Path.GetFileName(sourcePath) + ".tmp";
             // Word works on a .tmp copy because pages are deleted during capture. The copy is
             // closed without saving and then removed, so the downloaded file is never changed.
@@ -95,7 +95,7 @@ namespace CalvaNex.Utility
 
                 string filetype = fileName.Substring(fileName.LastIndexOf(".") + 1, fileName.Length - fileName.LastIndexOf(".") - 1).ToUpper();
                 string tempFileName = Path.GetFileNameWithoutExtension(fileName);
-                string savePath = Path.Combine(Environment.CurrentDirectory, "ImageOfDownloadFile", "WORD", tempFileName);
+                string savePath = Environment.CurrentDirectory + "\\ImageOfDownloadFile\\WORD\\" + tempFileName;
 
                 DirectoryInfo imgDir = new DirectoryInfo(savePath);
                 if (!imgDir.Exists)
@@ -109,7 +109,7 @@ namespace CalvaNex.Utility
                     u++;
                     // Images are numbered from 1 in capture order, for example 文档1.jpeg, 文档2.jpeg
                     // and so on.
-                    bm.Save(Path.Combine(savePath, "文档" + u + ".jpeg"), ImageFormat.Jpeg);
+                    bm.Save(savePath + "\\" + "文档" + u + ".jpeg", ImageFormat.Jpeg);
                 }
             }
             catch (Exception e)

@@ -101,7 +101,7 @@ namespace CalvaNex.Utility
         /// <param name="pdfInputPath">PDF文件名</param>
         public void ConvertPDF2Image(string pdfInputPath, ImageFormat imageFormat, int DeNumber)
         {
-            string pdfPath = Path.Combine(Environment.CurrentDirectory, "DownloadReceiveFile", pdfInputPath);
+            string pdfPath = Environment.CurrentDirectory + "\\DownloadReceiveFile\\" + pdfInputPath;
 
             Stream s = new FileStream(pdfPath, FileMode.Open, FileAccess.Read);
             StreamReader sr = new StreamReader(s);
@@ -119,7 +119,7 @@ namespace CalvaNex.Utility
             { startPageNum = endPageNum; endPageNum = startPageNum; }
             var suffixName = pdfInputPath.Substring(pdfInputPath.LastIndexOf(".") + 1, pdfInputPath.Length - pdfInputPath.LastIndexOf(".") - 1).ToUpper();
             string pictureName = Path.GetFileNameWithoutExtension(pdfInputPath);
-            DirectoryInfo folder = new DirectoryInfo(Path.Combine(Environment.CurrentDirectory, "ImageOfDownloadFile", suffixName, pictureName) + Path.DirectorySeparatorChar);
+            DirectoryInfo folder = new DirectoryInfo(Environment.CurrentDirectory + "\\ImageOfDownloadFile\\" + suffixName + "\\" + pictureName + "\\");
             if (!folder.Exists)
                 folder.Create();
             for (int i = startPageNum; i <= endPageNum; i++)

@@ -145,11 +145,11 @@ namespace CalvaNex.Utility
 
         public void PPTtoImage(string filePath)
         {
-            string filePathName = Path.Combine(System.Environment.CurrentDirectory, "DownloadReceiveFile", filePath);
+            string filePathName = System.Environment.CurrentDirectory + "\\DownloadReceiveFile\\" + filePath;
 
             var suffixName = filePath.Substring(filePath.LastIndexOf(".") + 1, filePath.Length - filePath.LastIndexOf(".") - 1).ToUpper();
             string pictureName = Path.GetFileNameWithoutExtension(filePath);
-            DirectoryInfo folder = new DirectoryInfo(Path.Combine(Environment.CurrentDirectory, "ImageOfDownloadFile", "PPT") + Path.DirectorySeparatorChar);
+            DirectoryInfo folder = new DirectoryInfo(Environment.CurrentDirectory + "\\ImageOfDownloadFile\\PPT\\");
             if (!folder.Exists)
                 folder.Create();
             Microsoft.Office.Interop.PowerPoint.Application objApp = null;

@@ -3,7 +3,6 @@ using CalvaNex.Strings.Models;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using System.Linq;
 using System.Windows.Forms;
 
 namespace CalvaNex.PlatForm
@@ -16,6 +15,7 @@ namespace CalvaNex.PlatForm
     {
         private readonly Random rand = new Random();
         private List<Student> students;
+        private List<int> tickets;//号码牌：students 的序号 + 1
         private int[] weights;
         private List<int> picks = new List<int>();//抽中的号码牌：students 的序号 + 1
         private List<string> assignList = new List<string>();
@@ -41,7 +41,15 @@ namespace CalvaNex.PlatForm
             {
                 timer1.Enabled = false;
                 assignList = value ?? new List<string>();
-                picks = assignList.Select(no => students.FindIndex(s => s.sNumber == no) + 1).Where(t => t > 0).Distinct().ToList();
+                picks = new List<int>();
+                foreach (string no in assignList)
+                {
+                    int ticket = students.FindIndex(s => s.sNumber == no) + 1;
+                    if (ticket > 0 && !picks.Contains(ticket))
+                    {
+                        picks.Add(ticket);
+                    }
+                }
                 ShowPicks();
             }
         }
@@ -71,10 +79,18 @@ namespace CalvaNex.PlatForm
         private void LoadStudents()
         {
             students = Memory.StudentList;
-            weights = Enumerable.Repeat(100, students.Count).ToArray();
+            tickets = new List<int>();
+            weights = new int[students.Count];
+            List<Control> cells = new List<Control>();
+            for (int i = 0; i < students.Count; i++)
+            {
+                tickets.Add(i + 1);
+                weights[i] = 100;
+                cells.Add(new Label { Text = students[i].name, Dock = DockStyle.Fill, Margin = new Padding(6), TextAlign = ContentAlignment.MiddleCenter, Font = new Font("Microsoft YaHei UI", 20f, FontStyle.Bold) });
+            }
             picks = new List<int>();
             lblHead.Text = students.Count > 0 ? "随机抽答" : "随机抽答：没有学生名单";
-            ResetCells(6, students.Select(s => new Label { Text = s.name, Dock = DockStyle.Fill, Margin = new Padding(6), TextAlign = ContentAlignment.MiddleCenter, Font = new Font("Microsoft YaHei UI", 20f, FontStyle.Bold) }));
+            ResetCells(6, cells);
             ShowPicks();
         }
 
@@ -85,7 +101,7 @@ namespace CalvaNex.PlatForm
                 return;
             }
             int count = Math.Max(1, Math.Min(RandomNumber, students.Count));
-            picks = RandomGroupResult.ControllerRandomExtract(rand, Enumerable.Range(1, students.Count).ToList(), weights, count);
+            picks = RandomGroupResult.ControllerRandomExtract(rand, tickets, weights, count);
             ShowPicks();
         }
 

@@ -75,15 +75,26 @@ namespace CalvaNex.PlatForm
                 {
                     return;
                 }
-                var order = Memory.StudentList.Select(s => s.sNumber).OrderBy(no => rand.Next()).ToList();
-                returnGroups = groups.Select((g, i) => new GroupInfo
+                //每个学号插到随机位置，即全班的一个随机排列
+                List<string> order = new List<string>();
+                foreach (Student student in Memory.StudentList)
                 {
-                    GroupName = g.GroupName,
-                    GroupMembers = RandomNumber > 0 ? order.Skip(i * RandomNumber).Take(RandomNumber).ToList() : order.Where((no, k) => k % groups.Count == i).ToList()
-                }).ToList();
-                for (int i = 0; i < returnGroups.Count; i++)
+                    order.Insert(rand.Next(order.Count + 1), student.sNumber);
+                }
+                //每组 RandomNumber 人时按顺序切段（余下的不入组），否则轮流分
+                returnGroups = new List<GroupInfo>();
+                for (int i = 0; i < groups.Count; i++)
                 {
-                    ((RandomGroupControl)layoutPanel.Controls[i]).GroupMembers = returnGroups[i].GroupMembers;
+                    List<string> members = new List<string>();
+                    for (int k = 0; k < order.Count; k++)
+                    {
+                        if (RandomNumber > 0 ? k / RandomNumber == i : k % groups.Count == i)
+                        {
+                            members.Add(order[k]);
+                        }
+                    }
+                    returnGroups.Add(new GroupInfo { GroupName = groups[i].GroupName, GroupMembers = members });
+                    ((RandomGroupControl)layoutPanel.Controls[i]).GroupMembers = members;
                 }
             }
         }

@@ -966,7 +966,10 @@ namespace CalvaNex.PlatForm.Service
                 // Results of the previous round still waiting for the pad are discarded, so they
                 // cannot arrive after the new task.
                 ClearQueueBackData();
-                if (!string.IsNullOrEmpty(model.name)) _cQName = model.name;
+                if (!string.IsNullOrEmpty(model.name))
+                {
+                    _cQName = model.name;
+                }
                 if (model.cmd == 0)
                 {
                     // Single throws unless there is exactly one question. The exception lands in

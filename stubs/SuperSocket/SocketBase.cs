@@ -278,7 +278,7 @@ namespace SuperSocket.SocketBase
                     client.Close();
                     return;
                 }
-                if (Config.MaxConnectionNumber > 0 && sessions.Count >= Config.MaxConnectionNumber)
+                if (Config.MaxConnectionNumber > 0 && sessions.Values.Count(s => s.Connected) >= Config.MaxConnectionNumber)
                 {
                     Logger.InfoFormat("Connection refused: the limit of {0} sessions is reached.", Config.MaxConnectionNumber);
                     client.Close();
@@ -504,7 +504,8 @@ namespace SuperSocket.SocketBase
         }
 
         /// <summary>
-        /// Closes the socket; the session's receive then ends and raises SessionClosed on its own thread.
+        /// Ends the sending side; the session's receive ends when the peer closes too, and raises SessionClosed
+        /// on the session's own thread.
         /// </summary>
         internal void Close(CloseReason reason)
         {
@@ -513,7 +514,7 @@ namespace SuperSocket.SocketBase
             closeReason = reason;
             try
             {
-                client.Close();
+                client.Client.Shutdown(SocketShutdown.Send);
             }
             catch (Exception)
             {
@@ -534,7 +535,7 @@ namespace SuperSocket.SocketBase
 
             int size = AppServer.Config.ReceiveBufferSize > 0 ? AppServer.Config.ReceiveBufferSize : 4096;
             var buffer = new byte[size];
-            while (Connected)
+            while (true)
             {
                 int read;
                 try
@@ -572,6 +573,7 @@ namespace SuperSocket.SocketBase
                     AppServer.RunRequest((TAppSession)this, request);
                 }
             }
+            client.Close();
             try
             {
                 OnSessionClosed(closeReason);

@@ -128,6 +128,11 @@ namespace CalvaNex.Tests
                 Assert.True(ChartBounds(picture).Height > ChartBounds(picture).Width);
                 pad.Send("17", "{\"cmd\":3}");
                 App.WaitFor(() => BackImage(picture) == Received(first) && ChartBounds(picture) == fitted, "the picture restored");
+                // A picture that fits the width exactly holds still.
+                pad.Send("17", "{\"cmd\":1,\"x\":0.1,\"y\":0}");
+                pad.Send("04", "");
+                pad.Read("04");
+                Assert.Equal(fitted, ChartBounds(picture));
 
                 pad.Send("17", "{\"cmd\":2,\"rotate\":1}");
                 App.WaitFor(() => Path.GetFileName(BackImage(picture)) == RotateFlipType.Rotate270FlipNone + "_" + first, "the rotated picture");
@@ -158,6 +163,8 @@ namespace CalvaNex.Tests
                 App.WaitFor(() => ChartBounds(picture).Top == -50, "the photo moved down by the default step");
                 pad.Send("18", "{\"cmd\":2,\"move\":100}");
                 App.WaitFor(() => ChartBounds(picture).Top == 0, "the photo held at its top");
+                pad.Send("18", "{\"cmd\":1,\"move\":10000}");
+                App.WaitFor(() => ChartBounds(picture).Bottom == app.Ui(() => picture.Height), "the photo held at its bottom");
                 pad.Send("16", photo);
                 App.WaitFor(() => app.OpenForm<PictureForm>() == null, "the picture window to close");
             }
@@ -210,10 +217,16 @@ namespace CalvaNex.Tests
                 pad.Send("24", Stroke(3, 0, 0));
                 App.WaitFor(() => SeriesOf(picture).Length == 0, "the picture cleared");
 
+                // A show of another size: the board takes its size and axes.
+                Memory.LImageWidth = 1600;
+                Memory.LImageHeight = 900;
+                Memory.ZImageWidth = 800;
+                Memory.ZImageHeight = 450;
                 pad.Send("24", Stroke(0, 7, 1, 5, "#FF0000", 10, 10, 20, 20));
                 var board = App.Wait(() => app.Ui(() => Application.OpenForms.OfType<DrawingBoard>().FirstOrDefault()), "the drawing board");
                 pad.Send("24", Stroke(1, 8, 1, 0, null, 30, 30, 60, 50));
                 App.WaitFor(() => SeriesOf(board).Select(s => s.Name).OrderBy(n => n).SequenceEqual(new[] { "Ch7", "Ch8" }), "two strokes on the board");
+                Assert.Equal("800x450 1600x900", app.Ui(() => ChartOf(board).Width + "x" + ChartOf(board).Height + " " + ChartOf(board).ChartAreas[0].AxisX.Maximum + "x" + ChartOf(board).ChartAreas[0].AxisY.Maximum));
                 Assert.Equal(5, SeriesOf(board).Single(s => s.Name == "Ch7").BorderWidth);
                 Assert.Empty(SeriesOf(picture));
                 pad.Send("24", Stroke(2, 7, 1));

@@ -139,6 +139,13 @@ namespace CalvaNex.PlatForm
         {
             if (initImageWidth != Memory.LImageWidth || initImageHeight != Memory.LImageHeight || initZImageWidth != Memory.ZImageWidth || initZImageHeight != Memory.ZImageHeight)
             {
+                initImageWidth = Memory.LImageWidth;
+                initImageHeight = Memory.LImageHeight;
+                initZImageWidth = Memory.ZImageWidth;
+                initZImageHeight = Memory.ZImageHeight;
+                this.InitChartSize();
+                this.InitChartPosition();
+                this.InitChartAreaAxis();
             }
         }
 

@@ -278,11 +278,11 @@ namespace CalvaNex.PlatForm
             int xx = Convert.ToInt32(Math.Round((orignalX + xDistance), 0));
             int yy = Convert.ToInt32(Math.Round((orignalY + yDistance), 0));
 
-            if (orignalX > 0)
+            if (orignalX >= 0)
             {
                 xx = orignalX;
             }
-            if (orignalY > 0)
+            if (orignalY >= 0)
             {
                 yy = orignalY;
             }
@@ -889,7 +889,7 @@ namespace CalvaNex.PlatForm
         {
             positionY -= length;
 
-            if (Math.Abs(chart1.Height + positionY) < this.Height)
+            if (chart1.Height + positionY < this.Height)
             {
                 positionY = Height - chart1.Height;
             }
@@ -915,7 +915,7 @@ namespace CalvaNex.PlatForm
         {
             positionX -= length;
 
-            if (Math.Abs(chart1.Width + positionX) < this.Width)
+            if (chart1.Width + positionX < this.Width)
             {
                 positionX = Width - chart1.Width;
             }

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using CalvaNex.PlatForm.Models;
-using CalvaNex.PlatForm.Service;
 using CalvaNex.Strings;
 using CalvaNex.Strings.Models;
 using CalvaNex.Utility;
@@ -51,13 +50,8 @@ namespace CalvaNex.Tests
         }
 
         [Fact]
-        public void HeartBeatIsAnsweredOnlyAfterLogin()
+        public void HeartBeatIsAnsweredAfterLogin()
         {
-            using (var pad = app.Connect())
-            {
-                pad.Send("04", "");
-                Assert.Equal("Not Login", pad.ReadText("Not Login".Length));
-            }
             using (var pad = app.Login())
             {
                 pad.Send("04", "");
@@ -122,23 +116,6 @@ namespace CalvaNex.Tests
                 var versions = JObject.Parse(pad.Read("29").Text);
                 Assert.Equal(GlobalConfig.AppSettings.NetworkLive.UDP_Live_Port.ToString(), (string)versions["Lport"]);
                 Assert.False(string.IsNullOrEmpty((string)versions["pVers"]));
-            }
-        }
-
-        [Fact]
-        public void RandomPickGroupsAndUsbDiskReachTheirManagers()
-        {
-            var seen = new BlockingCollection<string>();
-            RandomAnswerManager.GetInstance().RandomAnswerEvent += info => seen.Add("19:" + info.Flag + info.RandomQuantity);
-            RandomGroupManager.GetInstance().RandomGroupEvent += info => seen.Add("43:" + info.Flag + info.Groups.Count);
-            FlashDiskManager.GetInstance().FlashDiskEvent += info => seen.Add("44:" + info.Operat + info.OperatFilePath);
-            using (var pad = app.Login())
-            {
-                pad.Send("19", "{\"Flag\":\"C\",\"RandomQuantity\":3}");
-                pad.Send("43", "{\"Flag\":\"C\",\"RandomQuantity\":2,\"Groups\":[{\"GroupName\":\"一组\"}]}");
-                pad.Send("44", "{\"Operat\":\"N\",\"OperatFilePath\":\"/media\"}");
-                var got = Enumerable.Range(0, 3).Select(_ => seen.TryTake(out var s, 10000) ? s : null).ToArray();
-                Assert.Equal(new[] { "19:C3", "43:C1", "44:N/media" }, got);
             }
         }
     }

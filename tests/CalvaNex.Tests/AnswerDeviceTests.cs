@@ -5,7 +5,6 @@ using System.Text;
 using CalvaNex.PlatForm;
 using CalvaNex.PlatForm.Service;
 using CalvaNex.Strings;
-using CalvaNex.Strings.Models;
 using K12AnswerAdapter;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -68,9 +67,13 @@ namespace CalvaNex.Tests
                 pad.Send("14", "{\"cmd\":6,\"showTip\":0}");
                 App.WaitFor(() => SentSince(before).Last().StartsWith("HOME|"), "the home frame");
                 App.WaitFor(() => app.OpenForm<TipMsgForm>() == null, "the tip window to close");
+
+                pad.Send("14", "{\"cmd\":2,\"showTip\":1}");
+                App.WaitFor(() => !Memory.StudentList[0].IsAnswer, "a homework without questions to start a new round");
+                Memory.StudentList[0].IsAnswer = true;
+                pad.Send("14", "{\"cmd\":3,\"showTip\":1}");
+                App.WaitFor(() => !Memory.StudentList[0].IsAnswer, "a grading without questions to start a new round");
             }
-            Assert.Equal("没有题目", K12DeviceManager.GetInstance().SendQuestionCmd(new SendQuestion { cmd = 2 }));
-            Assert.Equal("没有题目", K12DeviceManager.GetInstance().SendQuestionCmd(new SendQuestion { cmd = 3 }));
         }
 
         [Fact]

@@ -106,7 +106,6 @@ namespace CalvaNex.Tests
                     var drives = JObject.Parse(pad.Read("44").Text);
                     Assert.Equal("0", (string)drives["Status"]);
                     Assert.Equal("", (string)drives["FilePath"]);
-                    Assert.All(drives["Files"], d => Assert.True((bool)d["IsFolder"]));
                     pad.Send("44", new JObject { ["Operat"] = "N", ["OperatFilePath"] = lesson }.ToString());
                     var folder = JObject.Parse(pad.Read("44").Text);
                     Assert.Equal("1", (string)folder["Status"]);

@@ -23,6 +23,9 @@ namespace CalvaNex.Tests
     {
         private readonly App app;
         private readonly int livePort = GlobalConfig.AppSettings.NetworkLive.UDP_Live_Port;
+        private readonly string liveAddress = GlobalConfig.AppSettings.NetworkLive.UDP_Live_IPv4Address;
+        /// <summary>This machine's address in the settings: the pad's FTP server runs here in the tests.</summary>
+        private static readonly IPAddress pcAddress = IPAddress.Parse(GlobalConfig.AppSettings.SuperSocket.IPv4Address);
 
         public MediaTests(App app)
         {
@@ -117,7 +120,7 @@ namespace CalvaNex.Tests
         /// <summary>The pad's FTP server, as far as libvlc asks of it: one file, sent in extended passive mode.</summary>
         private static TcpListener Ftp(byte[] file)
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
+            var listener = new TcpListener(pcAddress, 0);
             listener.Start();
             new Thread(() =>
             {
@@ -153,7 +156,7 @@ namespace CalvaNex.Tests
                         else if (line.StartsWith("SIZE")) writer.WriteLine("213 " + file.Length);
                         else if (line == "EPSV")
                         {
-                            data = new TcpListener(IPAddress.Loopback, 0);
+                            data = new TcpListener(pcAddress, 0);
                             data.Start();
                             writer.WriteLine("229 passive (|||" + ((IPEndPoint)data.LocalEndpoint).Port + "|)");
                         }
@@ -187,7 +190,7 @@ namespace CalvaNex.Tests
             {
                 using (var pad = app.Login())
                 {
-                    pad.Send("42", "{\"Path\":\"ftp://127.0.0.1:" + ((IPEndPoint)ftp.LocalEndpoint).Port + "/lesson.avi\",\"Name\":\"lesson.avi\"}");
+                    pad.Send("42", "{\"Path\":\"ftp://" + ftp.LocalEndpoint + "/lesson.avi\",\"Name\":\"lesson.avi\"}");
                     pad.Send("10", Media(id, clip, "\"Play\":1"));
                     Assert.Equal(20, (double)JObject.Parse(pad.Read("10").Text)["VideoAllTimes"]);
                     var form = Player();
@@ -209,7 +212,7 @@ namespace CalvaNex.Tests
             {
                 pad.Send("23", "O");
                 var form = App.Wait(() => app.OpenForm<FrmLiveVLC>(), "the live window");
-                using (var stream = Ffmpeg("-re -f lavfi -i color=c=lime:size=160x120:rate=10 -t 30 -c:v mpeg2video -f mpegts udp://127.0.0.1:" + livePort))
+                using (var stream = Ffmpeg("-re -f lavfi -i color=c=lime:size=160x120:rate=10 -t 30 -c:v mpeg2video -f mpegts udp://" + liveAddress + ":" + livePort))
                 {
                     App.WaitFor(() => Shows(form, Color.Lime), "the stream on the screen");
                     pad.Send("23", "C");
@@ -237,7 +240,7 @@ namespace CalvaNex.Tests
                             g.Clear(colour);
                         }
                         image.Save(jpeg, ImageFormat.Jpeg);
-                        udp.Send(jpeg.ToArray(), (int)jpeg.Length, "127.0.0.1", livePort);
+                        udp.Send(jpeg.ToArray(), (int)jpeg.Length, liveAddress, livePort);
                     }
                     App.WaitFor(() => Shows(form, colour), "the frame on the screen");
                 }

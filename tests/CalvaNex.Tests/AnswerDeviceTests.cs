@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using CalvaNex.PlatForm;
@@ -21,12 +20,10 @@ namespace CalvaNex.Tests
             this.app = app;
         }
 
-        private static IReadOnlyList<byte[]> Sent => BaseManager.GetInstance().GetCommandManager().SentFrames;
-
         /// <summary>The frames sent to the base since the given count, as text.</summary>
         private static string[] SentSince(int count)
         {
-            return Sent.Skip(count).Select(f => Encoding.UTF8.GetString(f)).ToArray();
+            return App.Sent.Skip(count).Select(f => Encoding.UTF8.GetString(f)).ToArray();
         }
 
         /// <summary>A logged-in pad whose class holds one student with the keypad sn.</summary>
@@ -44,9 +41,9 @@ namespace CalvaNex.Tests
         {
             using (var pad = PadWithStudent("K101", "21"))
             {
-                int before = Sent.Count;
+                int before = App.Sent.Count;
                 pad.Send("14", "{\"cmd\":2,\"course\":1,\"name\":\"作业一\",\"showTip\":0,\"questions\":[{\"type\":0,\"snum\":1,\"number\":1},{\"type\":2,\"snum\":2,\"number\":2}]}");
-                App.WaitFor(() => Sent.Count > before, "the homework frame");
+                App.WaitFor(() => App.Sent.Count > before, "the homework frame");
                 Assert.Equal(new[] { "WKDL|FFFFFFFF|数学作业一|0000|0|0" }, SentSince(before));
                 Assert.NotNull(App.Wait(() => app.OpenForm<TipMsgForm>(), "the tip window"));
 
@@ -82,7 +79,7 @@ namespace CalvaNex.Tests
             using (PadWithStudent("K102", "22"))
             {
                 var mac = Encoding.ASCII.GetBytes("K102");
-                int before = Sent.Count;
+                int before = App.Sent.Count;
                 var bases = BaseManager.GetInstance();
                 bases.Receive(ResponseStatus.SUCCESS, new CNSGModel { MacAddress = mac, DeviceSN = "K102" });
                 bases.Receive(ResponseStatus.ACKNO, new ACKOModel { Cmd = 0x23, MacAddress = mac });
@@ -105,9 +102,9 @@ namespace CalvaNex.Tests
                 K12DeviceManager.GetInstance().SetOldOrNewDevice(true);
                 try
                 {
-                    int before = Sent.Count;
+                    int before = App.Sent.Count;
                     pad.Send("14", "{\"cmd\":1,\"name\":\"判断\",\"showTip\":1,\"questions\":[{\"type\":3,\"snum\":4}]}");
-                    App.WaitFor(() => Sent.Count > before, "the question frame");
+                    App.WaitFor(() => App.Sent.Count > before, "the question frame");
                     BaseManager.GetInstance().Receive(ResponseStatus.SUCCESS, new SDCMModel { MacAddress = Encoding.ASCII.GetBytes("K103"), StudentNum = "05", Result = 2 });
                     var graded = JObject.Parse(pad.Read("14").Text);
                     Assert.Equal("1|23|05|4:N", graded["cmd"] + "|" + graded["sNumber"] + "|" + graded["oNumber"] + "|" + graded["answers"][0]["number"] + ":" + graded["answers"][0]["answer"]);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using CalvaNex.Strings;
 using System.Drawing;
@@ -9,6 +10,7 @@ using System.Windows.Forms;
 using CalvaNex.PlatForm;
 using CalvaNex.PlatForm.Models;
 using CalvaNex.Utility;
+using K12AnswerAdapter;
 using Xunit;
 
 namespace CalvaNex.Tests
@@ -66,6 +68,12 @@ namespace CalvaNex.Tests
         public static string Texts(Control control)
         {
             return control.Text + " " + string.Join(" ", control.Controls.Cast<Control>().Select(Texts));
+        }
+
+        /// <summary>The frames the program sent to the base station.</summary>
+        public static IReadOnlyList<byte[]> Sent
+        {
+            get { return BaseManager.GetInstance().GetCommandManager().SentFrames; }
         }
 
         public T Ui<T>(Func<T> f)

@@ -150,17 +150,15 @@ namespace CalvaNex.Tests
             }
         }
 
-        private static IReadOnlyList<byte[]> Sent => BaseManager.GetInstance().GetCommandManager().SentFrames;
-
         [Fact]
         public void GradingShowsItsQuestionsReachesTheBaseAndAKeypadsGradesReachThePad()
         {
             using (var pad = PadWithClass("批改班", "孙八"))
             {
-                int before = Sent.Count;
+                int before = App.Sent.Count;
                 pad.Send("14", "{\"cmd\":3,\"course\":1,\"name\":\"批改一\",\"showTip\":0,\"questions\":[{\"type\":0,\"bnum\":1,\"snum\":1,\"number\":1},{\"type\":3,\"bnum\":1,\"snum\":2,\"number\":2}]}");
                 var tip = App.Wait(() => app.OpenForm<TipMsgForm>(), "the tip window");
-                Assert.Equal("GDDL|FFFFFFFF|数学批改一|0000|0|0", App.Wait(() => Sent.Skip(before).Select(f => Encoding.UTF8.GetString(f)).FirstOrDefault(), "the grading frame"));
+                Assert.Equal("GDDL|FFFFFFFF|数学批改一|0000|0|0", App.Wait(() => App.Sent.Skip(before).Select(f => Encoding.UTF8.GetString(f)).FirstOrDefault(), "the grading frame"));
                 var texts = app.Ui(() => All(tip).Select(c => c is ListBox ? string.Join("/", ((ListBox)c).Items.Cast<object>()) : c.Text).ToArray());
                 Assert.Contains("数学批改一\n请用答题器批改", texts);
                 Assert.Contains("第1大题 第1小题  单选题/第1大题 第2小题  判断题", texts);

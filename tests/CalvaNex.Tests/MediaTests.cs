@@ -117,7 +117,7 @@ namespace CalvaNex.Tests
             }
         }
 
-        /// <summary>The pad's FTP server, as far as libvlc asks of it: one file, sent in extended passive mode.</summary>
+        /// <summary>The pad's FTP server, as far as libvlc asks of it: one file, sent in extended passive mode from where REST says.</summary>
         private static TcpListener Ftp(byte[] file)
         {
             var listener = new TcpListener(pcAddress, 0);
@@ -142,6 +142,7 @@ namespace CalvaNex.Tests
         private static void Serve(TcpClient client, byte[] file)
         {
             TcpListener data = null;
+            int offset = 0;
             using (client)
             using (var reader = new StreamReader(client.GetStream()))
             using (var writer = new StreamWriter(client.GetStream()) { AutoFlush = true, NewLine = "\r\n" })
@@ -160,13 +161,25 @@ namespace CalvaNex.Tests
                             data.Start();
                             writer.WriteLine("229 passive (|||" + ((IPEndPoint)data.LocalEndpoint).Port + "|)");
                         }
+                        else if (line.StartsWith("REST"))
+                        {
+                            offset = int.Parse(line.Substring(5));
+                            writer.WriteLine("350 restarting");
+                        }
                         else if (line.StartsWith("RETR"))
                         {
                             writer.WriteLine("150 sending");
                             using (var transfer = data.AcceptTcpClient())
                             {
-                                transfer.GetStream().Write(file, 0, file.Length);
+                                try
+                                {
+                                    transfer.GetStream().Write(file, offset, file.Length - offset);
+                                }
+                                catch (IOException)
+                                {
+                                }
                             }
+                            offset = 0;
                             data.Stop();
                             writer.WriteLine("226 sent");
                         }

@@ -23,6 +23,9 @@ namespace CalvaNex.Tests
     {
         private readonly App app;
         private readonly int livePort = GlobalConfig.AppSettings.NetworkLive.UDP_Live_Port;
+        private readonly string liveAddress = GlobalConfig.AppSettings.NetworkLive.UDP_Live_IPv4Address;
+        /// <summary>This machine's address in the settings: the pad's FTP server runs here in the tests.</summary>
+        private static readonly IPAddress pcAddress = IPAddress.Parse(GlobalConfig.AppSettings.SuperSocket.IPv4Address);
 
         public MediaTests(App app)
         {
@@ -114,10 +117,10 @@ namespace CalvaNex.Tests
             }
         }
 
-        /// <summary>The pad's FTP server, as far as libvlc asks of it: one file, sent in extended passive mode.</summary>
+        /// <summary>The pad's FTP server, as far as libvlc asks of it: one file, sent in extended passive mode from where REST says.</summary>
         private static TcpListener Ftp(byte[] file)
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
+            var listener = new TcpListener(pcAddress, 0);
             listener.Start();
             new Thread(() =>
             {
@@ -139,6 +142,7 @@ namespace CalvaNex.Tests
         private static void Serve(TcpClient client, byte[] file)
         {
             TcpListener data = null;
+            int offset = 0;
             using (client)
             using (var reader = new StreamReader(client.GetStream()))
             using (var writer = new StreamWriter(client.GetStream()) { AutoFlush = true, NewLine = "\r\n" })
@@ -153,17 +157,29 @@ namespace CalvaNex.Tests
                         else if (line.StartsWith("SIZE")) writer.WriteLine("213 " + file.Length);
                         else if (line == "EPSV")
                         {
-                            data = new TcpListener(IPAddress.Loopback, 0);
+                            data = new TcpListener(pcAddress, 0);
                             data.Start();
                             writer.WriteLine("229 passive (|||" + ((IPEndPoint)data.LocalEndpoint).Port + "|)");
+                        }
+                        else if (line.StartsWith("REST"))
+                        {
+                            offset = int.Parse(line.Substring(5));
+                            writer.WriteLine("350 restarting");
                         }
                         else if (line.StartsWith("RETR"))
                         {
                             writer.WriteLine("150 sending");
                             using (var transfer = data.AcceptTcpClient())
                             {
-                                transfer.GetStream().Write(file, 0, file.Length);
+                                try
+                                {
+                                    transfer.GetStream().Write(file, offset, file.Length - offset);
+                                }
+                                catch (IOException)
+                                {
+                                }
                             }
+                            offset = 0;
                             data.Stop();
                             writer.WriteLine("226 sent");
                         }
@@ -187,7 +203,7 @@ namespace CalvaNex.Tests
             {
                 using (var pad = app.Login())
                 {
-                    pad.Send("42", "{\"Path\":\"ftp://127.0.0.1:" + ((IPEndPoint)ftp.LocalEndpoint).Port + "/lesson.avi\",\"Name\":\"lesson.avi\"}");
+                    pad.Send("42", "{\"Path\":\"ftp://" + ftp.LocalEndpoint + "/lesson.avi\",\"Name\":\"lesson.avi\"}");
                     pad.Send("10", Media(id, clip, "\"Play\":1"));
                     Assert.Equal(20, (double)JObject.Parse(pad.Read("10").Text)["VideoAllTimes"]);
                     var form = Player();
@@ -209,7 +225,7 @@ namespace CalvaNex.Tests
             {
                 pad.Send("23", "O");
                 var form = App.Wait(() => app.OpenForm<FrmLiveVLC>(), "the live window");
-                using (var stream = Ffmpeg("-re -f lavfi -i color=c=lime:size=160x120:rate=10 -t 30 -c:v mpeg2video -f mpegts udp://127.0.0.1:" + livePort))
+                using (var stream = Ffmpeg("-re -f lavfi -i color=c=lime:size=160x120:rate=10 -t 30 -c:v mpeg2video -f mpegts udp://" + liveAddress + ":" + livePort))
                 {
                     App.WaitFor(() => Shows(form, Color.Lime), "the stream on the screen");
                     pad.Send("23", "C");
@@ -237,7 +253,7 @@ namespace CalvaNex.Tests
                             g.Clear(colour);
                         }
                         image.Save(jpeg, ImageFormat.Jpeg);
-                        udp.Send(jpeg.ToArray(), (int)jpeg.Length, "127.0.0.1", livePort);
+                        udp.Send(jpeg.ToArray(), (int)jpeg.Length, liveAddress, livePort);
                     }
                     App.WaitFor(() => Shows(form, colour), "the frame on the screen");
                 }

@@ -290,7 +290,9 @@ namespace SuperSocket.SocketBase
                 sessions[session.SessionID] = session;
                 if (listener != tcpListener)
                 {
+                    // Never started, so no receive ends it: the socket is closed here.
                     session.Close(CloseReason.ServerShutdown);
+                    client.Close();
                     return;
                 }
                 session.StartReceiving();

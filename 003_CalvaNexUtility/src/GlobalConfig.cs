@@ -27,6 +27,9 @@ namespace CalvaNex.Utility
         /// <summary>文档转图片的质量，乘以50即为dpi</summary>
         public int DocumentImageQualityValue { get; set; }
         public int RandomStudentCounts { get; set; }
+        /// <summary>平板登录的用户名(小写)和密码</summary>
+        public string LoginUseName { get; set; }
+        public string LoginPassword { get; set; }
     }
 
     public class SuperSocketConfig

@@ -35,7 +35,7 @@ namespace CalvaNex.PlatForm.Command
 
             var loginJson = JsonConvert.SerializeObject(requestInfo);
 
-            if (login.UseName.ToLower().Equals("admin") && login.Password.Equals("123456"))
+            if (login.UseName.ToLower().Equals(GlobalConfig.AppSettings.App.LoginUseName) && login.Password.Equals(GlobalConfig.AppSettings.App.LoginPassword))
             {
                 session.IsLoggedIn = true;
 

@@ -90,7 +90,9 @@ namespace CalvaNex.PlatForm.Service
                 if (curveObj == null)
                 {
                     curveObj = new CurveObject();
+                    curveObj.Id = model.id;
                     curveObj.PenWidth = model.width;
+                    CurveList.Add(curveObj);
                 }
                 curveObj.DrawFlag = model.cmd;
                 curveObj.StylusPointList=new List<Point>();
@@ -99,7 +101,6 @@ namespace CalvaNex.PlatForm.Service
                     Point point = GetAbsolutePoint(item.x, item.y);
                     curveObj.StylusPointList.Add(point);
                 }
-                CurveList.Add(curveObj);
                 if (_drawDoardEvent != null)
                 {
                     // Draw and erase pass only this curve to the handler. Other commands pass the

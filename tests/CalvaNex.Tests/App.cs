@@ -70,6 +70,20 @@ namespace CalvaNex.Tests
             return control.Text + " " + string.Join(" ", control.Controls.Cast<Control>().Select(Texts));
         }
 
+        /// <summary>Runs a step as .NET does under a debugger: a window touched off the UI thread throws.</summary>
+        public static void UiThreadOnly(Action step)
+        {
+            Control.CheckForIllegalCrossThreadCalls = true;
+            try
+            {
+                step();
+            }
+            finally
+            {
+                Control.CheckForIllegalCrossThreadCalls = false;
+            }
+        }
+
         /// <summary>The frames the program sent to the base station.</summary>
         public static IReadOnlyList<byte[]> Sent
         {

@@ -70,6 +70,12 @@ namespace CalvaNex.Tests
         {
             using (var pad = PadWithClass("抽答班", "甲", "乙", "丙", "丁"))
             {
+                // A hide before any pick window (the class closed the last one) is taken quietly, with no "99".
+                App.WaitFor(() => app.Field<RandomAnswer>("randAnswerForm") == null, "no pick window");
+                pad.Send("19", "{\"IsShow\":0}");
+                pad.Send("04", "");
+                Assert.Equal("04", pad.Read().Key);
+
                 pad.Send("19", "{\"Flag\":\"S\",\"RandomQuantity\":1}");
                 var form = App.Wait(() => app.OpenForm<RandomAnswer>(), "the random-pick window");
                 Assert.Equal(new[] { "甲", "乙", "丙", "丁" }, app.Ui(() => All(form).OfType<TableLayoutPanel>().Single().Controls.Cast<Control>().Select(c => c.Text).ToArray()));
@@ -244,9 +250,12 @@ namespace CalvaNex.Tests
                 App.Wait(() => app.OpenForm<RandomAnswer>(), "the random-pick window");
                 pad.Send("41", "{\"Flag\":\"S\"}");
                 App.Wait(() => TimerText(), "the timer");
-                pad.Send("98", "");
-                Assert.Equal("98", pad.Read("98").Key);
-                Assert.Throws<EndOfStreamException>(() => pad.Read());
+                App.UiThreadOnly(() =>
+                {
+                    pad.Send("98", "");
+                    Assert.Equal("98", pad.Read("98").Key);
+                    Assert.Throws<EndOfStreamException>(() => pad.Read());
+                });
                 App.WaitFor(() => app.Field<Panel>("pnlContainer").Controls.Cast<Control>().FirstOrDefault() is QRCodeControl, "the QR code");
                 Assert.Null(app.OpenForm<AttendClassForm>());
                 Assert.Null(app.OpenForm<RandomAnswer>());

@@ -53,6 +53,10 @@ namespace CalvaNex.PlatForm
         private void IntitMonitorHeartBeatTime()
         {
             int TimerInterval = 10000;
+            if (timer != null)
+            {
+                timer.Dispose();
+            }
             timer = new System.Timers.Timer(TimerInterval);
             timer.AutoReset = true;
             timer.Enabled = true;
@@ -642,7 +646,7 @@ namespace CalvaNex.PlatForm
                 {
                     string tag = dicDocumentForm.Keys.ToList().Find(p => p == fileName);
                     OfficeDocementView docView = dicDocumentForm.FirstOrDefault(p => p.Key == tag).Value;
-                    docView.Activate();
+                    this.Invoke(new Action(() => docView.Activate()));
                     DocementForm_MessageSendBackEvent("PageChange", "05");
                     DocementForm_MessageSendBackEvent("BeginShow", "05");
                     if (!new DirectoryInfo(Path.Combine(Environment.CurrentDirectory, FilePathConstant.Temp.ToString(), "PPT", Path.GetFileNameWithoutExtension(fileName))).Exists
@@ -655,7 +659,7 @@ namespace CalvaNex.PlatForm
                 if (dicPDFDocumentForm.Keys.ToList().Find(p => p == fileName) != null)
                 {
                     string tag = dicPDFDocumentForm.Keys.ToList().Find(p => p == fileName);
-                    dicPDFDocumentForm.FirstOrDefault(p => p.Key == tag).Value.Activate();
+                    this.Invoke(new Action(() => dicPDFDocumentForm.FirstOrDefault(p => p.Key == tag).Value.Activate()));
                     return;
                 }
                 if (DocumentType.PPT == DocumentChecks.DocumentCheck(fileName))
@@ -756,7 +760,7 @@ namespace CalvaNex.PlatForm
                 }
                 randAnswerForm.Visible = true;
             }
-            else if (randomAnswerInfo.IsShow == 0)
+            else if (randomAnswerInfo.IsShow == 0 && randAnswerForm != null)
             {
                 randAnswerForm.Visible = false;
             }
@@ -802,13 +806,13 @@ namespace CalvaNex.PlatForm
             }
             if (randomGroupInfo.Flag == "P" && randGroupForm != null)
             {
-                randGroupForm.timer1.Enabled = false;
+                this.Invoke(new Action(() => randGroupForm.timer1.Enabled = false));
                 string json = randGroupForm.ReturnJson();
                 if (randomGroupInfo.Groups.Count() > 1)
                 {
-                    randGroupForm.Hide();
                     this.Invoke(new Action(() =>
                     {
+                        randGroupForm.Hide();
                         if (randomGroupResult == null)
                         {
                             randomGroupResult = new RandomGroupResult();
@@ -828,8 +832,11 @@ namespace CalvaNex.PlatForm
             {
                 if (randGroupForm != null)
                 {
-                    randGroupForm.Hide();
-                    randGroupForm.timer1.Enabled = false;
+                    this.Invoke(new Action(() =>
+                    {
+                        randGroupForm.Hide();
+                        randGroupForm.timer1.Enabled = false;
+                    }));
                     randGroupForm = null;
                 }
                 if (randomGroupResult != null)
@@ -1231,8 +1238,11 @@ namespace CalvaNex.PlatForm
 
         private void ExcuteCommand(ClassOverModel classOverModel)
         {
-            Succ_Disconnection(this, null);
-            StopScreenRecording();
+            this.Invoke(new Action(() =>
+            {
+                Succ_Disconnection(this, null);
+                StopScreenRecording();
+            }));
         }
 
         /// <summary>
@@ -1443,7 +1453,7 @@ namespace CalvaNex.PlatForm
                 //关闭直播
                 this.Invoke(new Action(() =>
                 {
-                    frmLive.Close();
+                    frmLive?.Close();
                     frmLive = null;
                 }));
             }

@@ -40,7 +40,7 @@ namespace CalvaNex.PlatForm.Command
                 else if (CacheOfficeOrWpsVersion.IsInstallWPS)
                 {
 
-                    Task.Delay(200);
+                    Task.Delay(200).Wait();
                     LoggerUtil.GetInstance().Info($"使用WPS{CacheOfficeOrWpsVersion.IsInstallWPS}");
                     DocumentWPSControlManager.GetInstance().SocketSession = session;
                     DocumentWPSControlManager.GetInstance().Execute(doucumentInfo);

@@ -29,12 +29,12 @@ namespace CalvaNex.PlatForm.Command
             string jsonstr = string.Empty;
             if(bRet == Strings.Enums.PPTOperate.CanNotClose.ToString())
             {
-                jsonstr = $"{{\"FileName\":\"{filename}\",\"IsCanClose\":\"{"false"}\"}}";
+                jsonstr = JsonConvert.SerializeObject(new { FileName = filename, IsCanClose = "false" });
             }
         
             if(bRet == Strings.Enums.PPTOperate.CanClose.ToString())
             {
-                jsonstr = $"{{\"FileName\":\"{filename}\",\"IsCanClose\":\"{"true"}\"}}";
+                jsonstr = JsonConvert.SerializeObject(new { FileName = filename, IsCanClose = "true" });
             }
 
             //PPT判断控制

@@ -184,17 +184,15 @@ namespace CalvaNex.PlatForm.Service
                         var packageNo =
                             BitConverter.ToInt32(new[] { item[10], item[11], item[12], item[13] },
                                 0);
-                        // Progress is the conversion-done base plus packageNo divided by a
-                        // twentieth of the total, so a full transfer adds about 20. With 100
-                        // chunks the divisor is 5 and chunk 50 adds 10. Under 20 chunks the
-                        // divisor is 1 and the chunk number is added as is.
+                        // Progress is the conversion-done base plus the sent share of 20, so a
+                        // full transfer adds 20. With 100 chunks, chunk 50 adds 10.
                         hub.Publish(
                             new CommandInfo
                             {
                                 Name = ((int)K12BllEnum.文件转换).ToString("00"),
                                 LoadingFlag = Loadingflag.文件上传的中.GetHashCode(),
                                 LoadingValue =
-                                    packageNo/(packageTotal/20==0?1:packageTotal/20) + (int)LoadingPercentageEnum.文件转换完成百分比,
+                                    packageNo*20/packageTotal + (int)LoadingPercentageEnum.文件转换完成百分比,
                                 FileName = fileInfo.FileName,
                                 FileSize = fileInfo.FileSize,
                                 ChineseName = fileInfo.Name

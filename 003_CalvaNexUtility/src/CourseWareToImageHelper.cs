@@ -162,6 +162,8 @@ namespace CalvaNex.Utility
                 if (count > GlobalConfig.AppSettings.App.MaxPages)
                 {
                     document.Close(ref nothing, ref nothing, ref nothing);
+                    wordApplication.Quit();
+                    ProcessKiller.KillWPSWordProcess();
                     return;
                 }
                 document.ExportAsFixedFormat(outputFilePath + ".pdf", WdExportFormat.wdExportFormatPDF);
@@ -180,6 +182,8 @@ namespace CalvaNex.Utility
             }
             catch (Exception e)
             {
+                ProcessKiller.KillWPSWordProcess();
+                throw;
             }
         }
 

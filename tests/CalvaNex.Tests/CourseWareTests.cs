@@ -3,6 +3,7 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Text;
+using CalvaNex.Strings;
 using CalvaNex.Utility;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -105,6 +106,29 @@ namespace CalvaNex.Tests
             finally
             {
                 GlobalConfig.AppSettings.App.MaxPages = maxPages;
+            }
+        }
+
+        [Fact]
+        public void AWordFileThatWpsCannotConvertIsLoggedAndGetsFail()
+        {
+            var name = "wps-" + Guid.NewGuid().ToString("N") + ".docx";
+            var log = Path.Combine(Environment.CurrentDirectory, "logs", "CalvaNex.log");
+            int logged = File.ReadAllBytes(log).Length;
+            CacheOfficeOrWpsVersion.IsInstallWPS = true;
+            try
+            {
+                using (var pad = app.Login())
+                {
+                    pad.SendFile(name, "uuid-wps", new byte[] { 0x50, 0x4B, 3, 4 });
+                    Assert.Equal("25", pad.Read().Key);
+                    Assert.Equal("Fail", pad.Read("95").Text);
+                    Assert.Contains("WORD转换出错", Encoding.UTF8.GetString(File.ReadAllBytes(log).Skip(logged).ToArray()));
+                }
+            }
+            finally
+            {
+                CacheOfficeOrWpsVersion.IsInstallWPS = false;
             }
         }
     }

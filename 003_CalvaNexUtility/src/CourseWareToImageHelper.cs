@@ -493,14 +493,14 @@ namespace CalvaNex.Utility
                     {
                         IntPtr hEMF, hEMF2;
                         hEMF = GetClipboardData(uFormat);
-                        // The clipboard is closed right after the handle is fetched and before the
-                        // copy is made, so it is held open as briefly as possible.
-                        CloseClipboard();
                         if (!hEMF.Equals(new IntPtr(0)))
                         {
                             // The handle returned by GetClipboardData still belongs to the
                             // clipboard, so a private copy is made before it is wrapped.
                             hEMF2 = CopyEnhMetaFile(hEMF, new IntPtr(0));
+                            // The clipboard is closed once the copy is made: until then another
+                            // process could empty it and free the handle.
+                            CloseClipboard();
                             // The Metafile is built with deleteEmf set to true, so it takes
                             // ownership of the copied handle and frees it when disposed.
                             Metafile mf = new Metafile(hEMF2, true);
@@ -508,6 +508,7 @@ namespace CalvaNex.Utility
                             return mf;
                         }
                     }
+                    CloseClipboard();
                 }
                 return null;
             }

@@ -106,6 +106,7 @@ namespace CalvaNex.Utility
             Stream s = new FileStream(pdfPath, FileMode.Open, FileAccess.Read);
             StreamReader sr = new StreamReader(s);
             string txt = sr.ReadToEnd();
+            sr.Close();
             Regex regx = new Regex(@"/Type\s*/Page[^s]");
             MatchCollection matches = regx.Matches(txt);//获取匹配集合
             int startPageNum = 1;
@@ -113,7 +114,7 @@ namespace CalvaNex.Utility
             PDFFile pdfFile = PDFFile.Open(pdfPath);
             if (startPageNum <= 0)
                 startPageNum = 1;
-            if (endPageNum > pdfFile.PageCount)
+            if (endPageNum != pdfFile.PageCount)
                 endPageNum = pdfFile.PageCount;
             if (startPageNum > endPageNum)
             { startPageNum = endPageNum; endPageNum = startPageNum; }

@@ -231,7 +231,7 @@ namespace CalvaNex.Utility
             // This compares against the localized "disabled" text, so it matches only on a
             // Chinese-language system. When it matches, the network is allowed and the state read
             // again.
-            if (eventArgs.VWirelessNetworkShowInfo.BearerNetworkSettings.Mode == "已禁用")
+            if (eventArgs.VWirelessNetworkShowInfo.BearerNetworkSettings?.Mode == "已禁用")
             {
                 this.AllowVWirelessNetwork();
                 eventArgs.VWirelessNetworkShowInfo =

@@ -65,6 +65,7 @@ namespace CalvaNex.Utility
                             g.CompositingQuality = CompositingQuality.Default;
                             g.DrawImage(mf, 0, 0, bitmap.Width, bitmap.Height);
                         }
+                        mf.Dispose();
                         imageList.Add(bitmap);
                         // The clipboard is cleared after each page, so the next pass cannot pick
                         // up a stale picture.
@@ -110,6 +111,7 @@ namespace CalvaNex.Utility
                     // Images are numbered from 1 in capture order, for example 文档1.jpeg, 文档2.jpeg
                     // and so on.
                     bm.Save(savePath + "\\" + "文档" + u + ".jpeg", ImageFormat.Jpeg);
+                    bm.Dispose();
                 }
             }
             catch (Exception e)
@@ -357,6 +359,7 @@ namespace CalvaNex.Utility
             CachePageCount.CatcheCount(pdfName, pageNum);
             if (pageNum > GlobalConfig.AppSettings.App.MaxPages)
             {
+                pdffile.Dispose();
                 return;
             }
             //如果起始页为0,则设置为1
@@ -542,6 +545,7 @@ namespace CalvaNex.Utility
                     // is deleted at once; the file on disk stays.
                     IntPtr hOut = CopyEnhMetaFileA(hEMF, filename);
                     DeleteEnhMetaFile(hOut);
+                    DeleteEnhMetaFile(hEMF);
                     if (hOut != IntPtr.Zero)
                     {
                         return true;

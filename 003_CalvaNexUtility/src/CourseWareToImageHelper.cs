@@ -65,6 +65,7 @@ namespace CalvaNex.Utility
                             g.CompositingQuality = CompositingQuality.Default;
                             g.DrawImage(mf, 0, 0, bitmap.Width, bitmap.Height);
                         }
+                        mf.Dispose();
                         imageList.Add(bitmap);
                         // The clipboard is cleared after each page, so the next pass cannot pick
                         // up a stale picture.
@@ -110,6 +111,7 @@ namespace CalvaNex.Utility
                     // Images are numbered from 1 in capture order, for example 文档1.jpeg, 文档2.jpeg
                     // and so on.
                     bm.Save(savePath + "\\" + "文档" + u + ".jpeg", ImageFormat.Jpeg);
+                    bm.Dispose();
                 }
             }
             catch (Exception e)
@@ -162,6 +164,8 @@ namespace CalvaNex.Utility
                 if (count > GlobalConfig.AppSettings.App.MaxPages)
                 {
                     document.Close(ref nothing, ref nothing, ref nothing);
+                    wordApplication.Quit();
+                    ProcessKiller.KillWPSWordProcess();
                     return;
                 }
                 document.ExportAsFixedFormat(outputFilePath + ".pdf", WdExportFormat.wdExportFormatPDF);
@@ -180,6 +184,8 @@ namespace CalvaNex.Utility
             }
             catch (Exception e)
             {
+                ProcessKiller.KillWPSWordProcess();
+                throw;
             }
         }
 
@@ -353,6 +359,7 @@ namespace CalvaNex.Utility
             CachePageCount.CatcheCount(pdfName, pageNum);
             if (pageNum > GlobalConfig.AppSettings.App.MaxPages)
             {
+                pdffile.Dispose();
                 return;
             }
             //如果起始页为0,则设置为1
@@ -489,14 +496,14 @@ namespace CalvaNex.Utility
                     {
                         IntPtr hEMF, hEMF2;
                         hEMF = GetClipboardData(uFormat);
-                        // The clipboard is closed right after the handle is fetched and before the
-                        // copy is made, so it is held open as briefly as possible.
-                        CloseClipboard();
                         if (!hEMF.Equals(new IntPtr(0)))
                         {
                             // The handle returned by GetClipboardData still belongs to the
                             // clipboard, so a private copy is made before it is wrapped.
                             hEMF2 = CopyEnhMetaFile(hEMF, new IntPtr(0));
+                            // The clipboard is closed once the copy is made: until then another
+                            // process could empty it and free the handle.
+                            CloseClipboard();
                             // The Metafile is built with deleteEmf set to true, so it takes
                             // ownership of the copied handle and frees it when disposed.
                             Metafile mf = new Metafile(hEMF2, true);
@@ -504,6 +511,7 @@ namespace CalvaNex.Utility
                             return mf;
                         }
                     }
+                    CloseClipboard();
                 }
                 return null;
             }
@@ -537,6 +545,7 @@ namespace CalvaNex.Utility
                     // is deleted at once; the file on disk stays.
                     IntPtr hOut = CopyEnhMetaFileA(hEMF, filename);
                     DeleteEnhMetaFile(hOut);
+                    DeleteEnhMetaFile(hEMF);
                     if (hOut != IntPtr.Zero)
                     {
                         return true;

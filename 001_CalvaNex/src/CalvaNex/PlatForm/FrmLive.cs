@@ -30,13 +30,15 @@ namespace CalvaNex.PlatForm
                 try
                 {
                     // Image.FromStream needs its stream alive for the image's lifetime. The clone
-                    // outlives the disposed MemoryStream. A frame that fails to decode is dropped
-                    // and the previous image stays.
+                    // outlives the disposed MemoryStream and decoded frame. A frame that fails to
+                    // decode is dropped and the previous image stays.
                     using (var ms = new MemoryStream(le.ReceivedImageFrameData))
                     {
                         this.liveImage.LiveTime = le.ReceivedImageFrameTime;
-                        var newImage = (Image)Image.FromStream(ms).Clone();
-                        this.liveImage.Image = newImage;
+                        using (var frame = Image.FromStream(ms))
+                        {
+                            this.liveImage.Image = (Image)frame.Clone();
+                        }
                     }
                 }
                 catch (Exception)

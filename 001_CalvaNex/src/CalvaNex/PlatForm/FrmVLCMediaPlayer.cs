@@ -93,6 +93,7 @@ namespace CalvaNex.PlatForm
 
                 VLCMediaPlayerClass.Release_MediaPlayer(this.libvlc_media_player);
                 VLCMediaPlayerClass.Release_Media_Instance(libvlc_instance);
+                this.libvlc_media_player = this.libvlc_instance = IntPtr.Zero;
                 this.Close();
             }
         }
@@ -125,8 +126,14 @@ namespace CalvaNex.PlatForm
             // MainInstance must be set before the form closes. The entry is keyed by the media ID.
             // Stop() clears CurrentMediaInfo first: when MainForm stops the player it drops the entry
             // itself (CleanAllForm while it enumerates the dictionary), so only a form closed
-            // otherwise removes its own entry.
+            // otherwise removes its own entry, and releases the player that Stop() did not.
             if (this.CurrentMediaInfo != null) { MainInstance.ActivedForms.Remove(this.CurrentMediaInfo.MediaID); }
+            if (this.libvlc_media_player != IntPtr.Zero)
+            {
+                VLCMediaPlayerClass.MediaPlayer_Stop(this.libvlc_media_player);
+                VLCMediaPlayerClass.Release_MediaPlayer(this.libvlc_media_player);
+                VLCMediaPlayerClass.Release_Media_Instance(libvlc_instance);
+            }
         }
 
     }

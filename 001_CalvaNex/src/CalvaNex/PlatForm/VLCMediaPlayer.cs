@@ -147,6 +147,10 @@ namespace CalvaNex.PlatForm
         protected override void Dispose(bool disposing)
         {
             if (disposing && (components != null)) { components.Dispose(); }
+            // 停止并释放构造时创建的播放器和 libvlc 实例
+            VLCMediaPlayerClass.MediaPlayer_Stop(libvlc_media_player);
+            VLCMediaPlayerClass.Release_MediaPlayer(libvlc_media_player);
+            VLCMediaPlayerClass.Release_Media_Instance(libvlc_instance);
             base.Dispose(disposing);
         }
 

@@ -73,7 +73,8 @@ namespace CalvaNex.PlatForm
 
             #region 2018-12-17 小黑板断开自动关闭文件窗口功能
 
-            // Static event, so the main form's disconnect signal closes the document shown here.
+            // Static event, so the main form's disconnect signal closes the document shown here
+            // (until this form closes).
             MainForm.DisconCloseDocumentViewEventHandler += CloseDocumentView;
 
             #endregion
@@ -137,15 +138,18 @@ namespace CalvaNex.PlatForm
                 {
                     slide = pptApplication.SlideShowWindows[1].View.Slide;
                 }
-
+                _pptSlideInfo.PPTSlideIndex = slide.SlideIndex;//打开时所在的幻灯片
 
                 if (axEDOffice1 == null || axEDOffice1.IsOpened() == false)
                     return;
 
-                // Order matters: jump to the requested page, export images (which also sizes the
-                // draw board), replay cached animation steps, then report failure if no images
-                // exist.
-                PptSpecificView(documentInfo.PageChange.NumberPage);
+                // Order matters: jump to the requested page (when it is one of the slides), export
+                // images (which also sizes the draw board), replay cached animation steps, then
+                // report failure if no images exist.
+                if (documentInfo.PageChange.NumberPage > 0 && documentInfo.PageChange.NumberPage <= slidescount)
+                {
+                    PptSpecificView(documentInfo.PageChange.NumberPage);
+                }
                 ConventPPTToImage(documentInfo);
                 GoToSlideIndex(fileName, documentInfo.PageChange.NumberPage);
                 VerifyFileToImageStatu();
@@ -274,6 +278,7 @@ namespace CalvaNex.PlatForm
         /// <param name="e"></param>
         private void OfficeDocementView_FormClosed(object sender, FormClosedEventArgs e)
         {
+            MainForm.DisconCloseDocumentViewEventHandler -= CloseDocumentView;
             if (OfficeFormCloseEvent != null)
                 OfficeFormCloseEvent();
         }
@@ -356,8 +361,7 @@ namespace CalvaNex.PlatForm
         /// </summary>                                                                                 
         private void PptPreviouView()
         {
-            // On slide 1 slideIndex becomes 0 and nothing moves, but the step is still recorded as
-            // a backward step.
+            // On slide 1 slideIndex becomes 0: nothing moves and no step is recorded.
             slideIndex = slide.SlideIndex - 1;
             if (slideIndex >= 1)
             {
@@ -374,7 +378,8 @@ namespace CalvaNex.PlatForm
 
                 }
             }
-            StoreSlidexInfo(slide.SlideIndex, 0);
+            if (slideIndex >= 1)
+                StoreSlidexInfo(slide.SlideIndex, 0);
             LoggerUtil.GetInstance().ShowDebugMessage("documentInfo.PageChange.PptPreviousPage == 1:" + slide.SlideIndex.ToString());
         }
 
@@ -446,6 +451,9 @@ namespace CalvaNex.PlatForm
             pptApplication.SlideShowWindows[1].View.GotoSlide(number, Microsoft.Office.Core.MsoTriState.msoTrue);
 
             slide = pptApplication.SlideShowWindows[1].View.Slide;
+            // The slide is reached with no animation step played.
+            _pptSlideInfo.PPTSlideIndex = slide.SlideIndex;
+            _pptSlideInfo.PPTSlideCount = 0;
             LoggerUtil.GetInstance().ShowDebugMessage("catch:" + slide.SlideIndex.ToString());
 
         }

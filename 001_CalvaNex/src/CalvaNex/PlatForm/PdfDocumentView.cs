@@ -18,14 +18,15 @@ namespace CalvaNex.PlatForm
 
         public PdfDocumentView()
         {
-            // Any exception from InitializeComponent is discarded, so the form is still
-            // constructed.
+            // An exception from InitializeComponent (the PDF viewer cannot start) reaches the
+            // caller, which tells the pad the document did not open.
             try
             {
                 InitializeComponent();
             }
             catch (System.Exception)
             {
+                throw;
             }
 
             this.FormBorderStyle = FormBorderStyle.None;
@@ -65,6 +66,7 @@ namespace CalvaNex.PlatForm
             }
             catch (Exception)
             {
+                throw;
             }
 
         }

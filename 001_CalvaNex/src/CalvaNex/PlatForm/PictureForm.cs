@@ -158,6 +158,8 @@ namespace CalvaNex.PlatForm
 
             partWidth = partWidth > initImageWidth ? initImageWidth : partWidth;
             partHeight = partHeight > initImageHeight ? initImageHeight : partHeight;
+            if (partWidth == 0 || partHeight == 0)
+                return;//局部区域没有宽或高，不显示
 
             double iW = (double)Width / partWidth;
             double iH = (double)Height / partHeight;
@@ -220,15 +222,16 @@ namespace CalvaNex.PlatForm
             img.Dispose();
             img = null;
 
-            if (flag == 1)
+            if (flag != 0)
             {
-                backImagePath = path;//保存后台图片路径
+                backImagePath = path;//保存后台图片路径（展台照片也是）
 
                 imageWidth = initImageWidth;
                 imageHeight = initImageHeight;
                 rotateType = RotateFlipType.RotateNoneFlipNone;//新图片不带旧的旋转
 
-                RemoSeriesLine(-99);//清除所有画笔
+                if (flag == 1)
+                    RemoSeriesLine(-99);//清除所有画笔
             }
 
             //保存原始图片的文件路径
@@ -857,6 +860,7 @@ namespace CalvaNex.PlatForm
             {
                 width = imgGif.Width * iW;
             }
+            imgGif.Dispose();
 
             width = (width - (width * 0.03));
 

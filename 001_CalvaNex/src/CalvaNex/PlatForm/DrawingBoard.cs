@@ -340,12 +340,12 @@ namespace CalvaNex.PlatForm
             if (model.cmd == 0)//曲线
             {
                 SetChartStyle();
-                DrawSeriesCurve(model.id, GetPen(model.width, model.Color), model.points);
+                using (var pen = GetPen(model.width, model.Color)) DrawSeriesCurve(model.id, pen, model.points);
             }
             else if (model.cmd == 1)//矩形
             {
                 SetChartStyle();
-                DrawSeriesRect(model.id, GetPen(model.width, model.Color), model.points);
+                using (var pen = GetPen(model.width, model.Color)) DrawSeriesRect(model.id, pen, model.points);
             }
             else if (model.cmd == 2)//橡皮
             {
@@ -357,15 +357,15 @@ namespace CalvaNex.PlatForm
             }
             else if (model.cmd == 5)//直线
             {
-                DrawSeriesLine(model.id, GetPen(model.width, model.Color), model.points);
+                using (var pen = GetPen(model.width, model.Color)) DrawSeriesLine(model.id, pen, model.points);
             }
             else if (model.cmd == 6)//椭圆
             {
-                DrawSeriesCircle(model.id, GetPen(model.width, model.Color), model.points);
+                using (var pen = GetPen(model.width, model.Color)) DrawSeriesCircle(model.id, pen, model.points);
             }
             else if (model.cmd == 7)//虚线
             {
-                DrawDashLine(model.id, GetPen(model.width, model.Color), model.points);
+                using (var pen = GetPen(model.width, model.Color)) DrawDashLine(model.id, pen, model.points);
             }
             System.Windows.Forms.Application.DoEvents();
         }
